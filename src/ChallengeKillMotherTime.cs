@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Kill the mother before the timer ends; the countdown starts at creation.
+/// </summary>
+public class ChallengeKillMotherTime : Challenge {
+	bool motherKilled = false;
+	int motherLength;
+	
+	public ChallengeKillMotherTime(int level) : base(level) {
+		timer.Run();
+		
+	}
+	
+	public override bool Check() {
+		return motherKilled;
+	}
+	
+	public override void Update(QuestUpdateInfo info) {
+		// A killed part whose head holds at most two entries counts as the last one.
+		if(info.partKilled != null && info.partKilled.head.Length <= 2) {
+			//if this is the end
+			motherKilled = true;
+		}
+	}
+	
+	protected override void Init() {
+		this.type = ChallengeType.KillMotherTime;
+		DragonHead hd = Quests.Head;
+		int numP = 0;
+		if(hd!=null&&hd.parts!=null)
+			numP = hd.parts.Count;
+		// Time is parts times max(1, 5-level): 6 parts at level 1 give 24 s; zero parts fall back
+		// to 5 s.
+		time = numP * Mathf.Max(1, (5-level));
+		if(time==0)time=5;
+		name = GameDictionary.GetKey(DictKey.KillMotherTimeCompleted).Replace("<time>",time.ToString("0"));
+		description = GameDictionary.GetKey(DictKey.KillMotherTimeChallenge);
+		points = 500 + level*100;
+	}
+	
+	public override string GetString() {
+		return description;
+	}
+}

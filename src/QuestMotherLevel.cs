@@ -1,0 +1,29 @@
+public class QuestMotherLevel : Quest {
+	int motherLevel;
+	int currentMotherLevel;
+	
+	public QuestMotherLevel(int level) : base(level) {
+	}
+	
+	public override bool Check() {
+		return currentMotherLevel >= motherLevel;
+	}
+
+	public override void Update(QuestUpdateInfo info) {
+		if(info.dragonHead!= null) {
+			// The head's level is zero-based, so head level 2 reaches target 3.
+			this.currentMotherLevel = info.dragonHead.level +1 ;
+		}
+	}
+	
+	public override string GetString() {
+		return description;
+	}
+
+	protected override void Init ()
+	{
+		this.motherLevel = 3;
+		name = "Reach Level "+motherLevel;
+		description = name;
+	}
+}

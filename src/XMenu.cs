@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker component for menu objects.
+/// </summary>
+public class XMenu : MonoBehaviour {}
