@@ -385,7 +385,11 @@ public class DragonHead : MonoBehaviour
 	
 	void Start()
 	{
-
+		dragonFactory = (DragonFactory)FindObjectOfType(typeof(DragonFactory));
+		pathFactory = dragonFactory.GetComponent<PathFactory>();
+		itemSlotsController = (ItemSlotsController)FindObjectOfType(typeof(ItemSlotsController));
+		messenger = GameObject.Find("GameMessenger").GetComponent<GameMessenger>();
+		guard = (Guard)FindObjectOfType(typeof(Guard));
 	}
 	
 	void Update()
@@ -594,7 +598,7 @@ public class DragonHead : MonoBehaviour
 		
 		//Chance on elemental boss death to spawn mother's egg
 		float rand = UnityEngine.Random.value;
-		if(rand <= Upgrades.MotherDropChance && guard.GetComponent<ItemSlotsController>().Lifes < Upgrades.NumSheepSlots)
+		if(rand <= Upgrades.MotherDropChance && guard.Lifes < Upgrades.NumSheepSlots)
 		{
 			Item item = new Item();
 			item.type = ItemType.MotherDrop;
@@ -616,7 +620,7 @@ public class DragonHead : MonoBehaviour
 			
 			currentMotherRepeats = 0;
 			
-			messenger.DisplayMessage(new Vector2(0.5f, 0.5f), "Level " + level, Preferences.Prefs.killMessageDuration);
+			messenger.DisplayMessage(new Vector2(0.5f, 0.5f), "Level " + level, Preferences.Prefs.killMessageDuration, true);
 			
 			Scoring.Instance.NextMotherLevel();
 		}
@@ -669,9 +673,9 @@ public class DragonHead : MonoBehaviour
 		}
 		
 		UpdateVersion version = Preferences.Prefs.version;
-		// Only portraits have separate art per version; heads and parts always read the Standard
+		// Only eggs have separate art per version; heads and parts always read the Standard
 		// rows.
-		if(type != BossAtlasType.Portrait)
+		if(type != BossAtlasType.Egg)
 		{
 			version = UpdateVersion.Standard;
 		}
@@ -854,18 +858,4 @@ public class BossAtlasRow : AtlasRow
 	public Element element;
 	
 	public UpdateVersion version;
-}
-	
-public enum BossAtlasType
-{
-	Portrait,
-	Head,
-	Parts
-}
-
-public enum HeadState
-{
-	Closed,
-	Open,
-	Shocked
 }

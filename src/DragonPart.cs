@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameObjectPool;
 
 public class DragonPart : MonoBehaviour
 {
@@ -28,7 +29,7 @@ public class DragonPart : MonoBehaviour
 	
 	public void UpdateUVs()
 	{	
-		BossAtlasType type = isHead ? BossAtlasType.Head : BossAtlasType.Parts;
+		BossAtlasType type = isHead ? BossAtlasType.Head : BossAtlasType.Torso;
 		Sprite.SetUvCoordinates(DragonHead.GetBossAtlasUVs(type, element, state));
 	}
 

@@ -6,8 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-//add new languages here
-public enum GameLanguages { none, German, English, French, Dutch, Italian, COUNT }
 
 public static class GameDictionary
 {	
@@ -278,8 +276,7 @@ public static class GameDictionary
 	{
 		bool complete = true;
 		
-		// Also loads none and COUNT, and ends with the last value loaded, so the current language
-		// changes.
+		// Ends with the last value loaded, so the current language changes.
 		foreach (int lang in Enum.GetValues(typeof(GameLanguages)))
 		{
 			Load((GameLanguages)lang);

@@ -210,9 +210,9 @@ public class Guard : MonoBehaviour
 		
 		foreach (GuardUvRow row in csvReader.Table)
 		{
-			// Rows typed Shield hold the per-character body-part UVs rather than going to
+			// Rows typed Char hold the per-character body-part UVs rather than going to
 			// shieldUvs.
-			if (row.type == GuardUvType.Shield)
+			if (row.type == GuardUvType.Char)
 			{
 				if (!guardUvs.ContainsKey(row.character))
 				{

@@ -81,7 +81,7 @@ public class PathFactory : MonoBehaviour
 		Path p = new Path();
 		
 		float var = 0.0f;
-		if(type == EnemyType.Normal)
+		if(type == EnemyType.Light)
 			var = maxYVariation / 10.0f;
 		if(type == EnemyType.Medium)
 			var = maxYVariation;
@@ -92,7 +92,7 @@ public class PathFactory : MonoBehaviour
 		currentY = UnityEngine.Random.value * gridHeight;
 		if(type == EnemyType.Heavy)
 			currentY = Mathf.Clamp(currentY, 7.0f, gridHeight);
-		if(type == EnemyType.Normal)
+		if(type == EnemyType.Light)
 			currentY = Mathf.Clamp(currentY, 0.0f, gridHeight);
 		currentY = Mathf.Clamp(currentY, minHeight, gridHeight);
 		while(x <= gridWidth)
@@ -107,7 +107,7 @@ public class PathFactory : MonoBehaviour
 			
 			// Only Medium and Heavy paths are lifted up out of the guard's circle, to 2.5 units
 			// above its edge.
-			if(type != EnemyType.Normal && Vector3.Distance(point, outerCircle.transform.position) < outerCircle.radius)
+			if(type != EnemyType.Light && Vector3.Distance(point, outerCircle.transform.position) < outerCircle.radius)
 			{
 				float ad = Mathf.Abs(point.x - outerCircle.transform.position.x);
 				float np = Mathf.Sqrt(outerCircle.radius * outerCircle.radius - ad * ad);

@@ -126,7 +126,7 @@ public class SoundManager : MonoBehaviour
         }
     }
 
-    public void PlayGlobalSound(int index, int priority)
+    public void PlayGlobalSound(int index, int priority = 128)
     {
         Play(sounds[index], priority);
     }
@@ -147,7 +147,7 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// A null clip is only logged, and playback is still attempted.
     /// </summary>
-    public void Play(AudioClip clip, int priority)
+    public void Play(AudioClip clip, int priority = 128)
     {
         if (clip == null)
         {

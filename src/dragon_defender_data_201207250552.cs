@@ -625,7 +625,7 @@ public class Dragon : MonoBehaviour {
     }
     
     public void OpenMouth (bool isOpen) {
-        AnimationType animation = isOpen ? AnimationType.OpenMouth : AnimationType.ClosedMouth;
+        AnimationType animation = isOpen ? AnimationType.HeadOpen : AnimationType.HeadClosed;
         Rect rect = GetUvCoordinates(values.type, values.element, animation);
         head.SetUvCoordinates(rect);
     }
