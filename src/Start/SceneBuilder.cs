@@ -14,6 +14,21 @@ public static partial class SceneBuilder
 	static BackgroundManager backgroundManager;
 	#endregion
 
+	#region Set by BuildGame
+	static GameObject mainGame;
+	static Guard guard;
+	static DragonHead dragonHead;
+	static InGameGUIController inGameGui;
+	static Tutorial tutorial;
+	#endregion
+
+	#region Set by BuildMenu
+	static MainMenuGUIController mainMenu;
+	static ProtoMenu protoMenu;
+	static GameObject rolloverEffect;
+	static GameObject scoreScreen;
+	#endregion
+
 	public static void Build()
 	{
 		Host.BeginLoad();
@@ -41,6 +56,14 @@ public static partial class SceneBuilder
 
 		BuildGame();
 		BuildMenu();
+
+		sceneManager.mainGame = mainGame;
+		sceneManager.guard = guard;
+		sceneManager.tutorial = tutorial;
+		sceneManager.mainMenu = mainMenu;
+		sceneManager.protoMenu = protoMenu;
+		sceneManager.rolloverEffect = rolloverEffect;
+		sceneManager.scoreScreen = scoreScreen;
 
 		Host.EndLoad();
 	}
