@@ -53,8 +53,12 @@ public class MainMenuGUIController : AXMenuActionListener {
 
     TapjoyWrapper tapjoy;
 
-    void Start(){
+    // Found on activation, since StartMenu may ask for the featured ad before Start runs.
+    void Awake(){
         tapjoy = (TapjoyWrapper)FindObjectOfType(typeof(TapjoyWrapper));
+    }
+
+    void Start(){
         if(tapjoy!=null){
             tapjoy.TapPointsReceived+=new EventHandler<TapPointsEvent>(HandleTapPointsReceived);
         }

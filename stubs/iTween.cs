@@ -236,7 +236,8 @@ public class iTween : MonoBehaviour
 		}
 
 		elapsed += Time.deltaTime;
-		float t = time > 0 ? elapsed / time : 1f;
+		// The small allowance keeps summed frame times (1.9999998 for 2) from costing a frame.
+		float t = time > 0 ? (elapsed + 0.0001f) / time : 1f;
 		bool done = false;
 		if (time <= 0 || loopType == LoopType.none)
 		{

@@ -25,7 +25,7 @@ namespace Tests
         public void DataFilesLoadAndEveryLookupFindsItsEntry()
         {
             // Form: UTF-8 without BOM, LF only, one final newline, no blank lines.
-            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "TextAssets"), "*", SearchOption.AllDirectories))
+            foreach (string file in Directory.GetFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "TextAssets"), "*", SearchOption.AllDirectories))
             {
                 byte[] bytes = File.ReadAllBytes(file);
                 string text = System.Text.Encoding.UTF8.GetString(bytes);

@@ -79,7 +79,15 @@ public static class Program
 					Console.WriteLine("error: no active object named " + arg);
 					return;
 				}
-				go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+				// A tap lands on the object's collider or, for a widget, on its child's; a switched-off
+				// collider takes no taps.
+				Collider target = go.collider ?? go.GetComponentInChildren<Collider>();
+				if (target == null || !target.enabled)
+				{
+					Console.WriteLine("error: " + arg + " takes no tap now");
+					return;
+				}
+				target.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 				break;
 			case "key":
 				Host.KeyDown(arg);

@@ -108,7 +108,12 @@ namespace UnityEngine
 
 		internal override void EngineEnable()
 		{
-			if (playAutomatically && clip != null) Play();
+			// Activation plays the default clip from its start.
+			if (playAutomatically && clip != null)
+			{
+				Stop();
+				Play();
+			}
 		}
 
 		internal override void OnCloned()
@@ -130,7 +135,7 @@ namespace UnityEngine
 				s.time = to;
 				foreach (AnimationEvent e in s.clip.events)
 				{
-					bool passed = s.speed >= 0f ? e.time >= from && e.time < to || e.time == to : e.time <= from && e.time > to;
+					bool passed = s.speed >= 0f ? e.time >= from && e.time < to : e.time <= from && e.time > to;
 					if (passed && Time.deltaTime > 0f) Fire(e);
 				}
 				if (!s.playing) continue;

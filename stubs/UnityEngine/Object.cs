@@ -139,10 +139,11 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Children first, then this object, as Unity 3.5 does: a parent's OnEnable sees its children already switched.</summary>
 		public void SetActiveRecursively(bool state)
 		{
-			active = state;
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.SetActiveRecursively(state);
+			active = state;
 		}
 
 		public Animation animation { get { return GetComponent<Animation>(); } }

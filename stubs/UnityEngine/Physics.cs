@@ -167,6 +167,16 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		private static HashSet<long> touching = new HashSet<long>();
+		private static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
+		/// <summary>The layer collision matrix: pairs of layers whose colliders never meet.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+		{
+			if (ignore) ignoredLayers.Add(LayerPair(layer1, layer2));
+			else ignoredLayers.Remove(LayerPair(layer1, layer2));
+		}
+		private static int LayerPair(int a, int b) { return Math.Min(a, b) * 32 + Math.Max(a, b); }
 
 		private static List<T> Live<T>() where T : Component
 		{
@@ -194,7 +204,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
 					Collider a = colliders[i], b = colliders[j];
-					if (a.gameObject == b.gameObject || !a.Overlaps(b)) continue;
+					if (a.gameObject == b.gameObject || ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer)) || !a.Overlaps(b)) continue;
 					long key = PairKey(a, b);
 					now.Add(key);
 					if (!touching.Contains(key)) entered.Add(new KeyValuePair<Collider, Collider>(a, b));

@@ -1,0 +1,65 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+
+/// <summary>
+/// Runs the built game as a player does: a child process with its own data folder and a command
+/// script on standard input. Reads and writes saves with the game's own serializer and key.
+/// </summary>
+static class GameRun
+{
+	public static string NewDataDir()
+	{
+		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	/// <summary>Plays the commands (one per line) and returns everything the game printed.</summary>
+	public static string Play(string dataDir, string commands, params string[] args)
+	{
+		string game = System.IO.Path.Combine(AppContext.BaseDirectory, "Game.dll");
+		ProcessStartInfo info = new ProcessStartInfo("dotnet");
+		info.ArgumentList.Add(game);
+		info.ArgumentList.Add("--data");
+		info.ArgumentList.Add(dataDir);
+		foreach (string a in args) info.ArgumentList.Add(a);
+		info.RedirectStandardInput = true;
+		info.RedirectStandardOutput = true;
+		info.RedirectStandardError = true;
+		info.UseShellExecute = false;
+		using (Process p = Process.Start(info))
+		{
+			var error = p.StandardError.ReadToEndAsync();
+			var output = p.StandardOutput.ReadToEndAsync();
+			p.StandardInput.Write(commands.Replace("\r", "").Trim() + "\n");
+			p.StandardInput.Close();
+			if (!p.WaitForExit(300000)) { p.Kill(true); throw new TimeoutException("game did not finish"); }
+			return output.Result + error.Result;
+		}
+	}
+
+	static void UseGameSettings()
+	{
+		BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
+		GameDataSerializer.format = GameDataFormat.XML;
+		GameDataSerializer.isEncrypted = true;
+		GameDataSerializer.key = (string)typeof(DragonDefenderGameData).GetField("key", flags).GetValue(null);
+		GameDataSerializer.iv = (string)typeof(DragonDefenderGameData).GetField("iv", flags).GetValue(null);
+	}
+
+	public static string SavePath(string dataDir) { return System.IO.Path.Combine(dataDir, "serialization_test.xml"); }
+
+	public static DragonDefenderGameData LoadSave(string dataDir)
+	{
+		UseGameSettings();
+		return GameDataSerializer.Load<DragonDefenderGameData>(SavePath(dataDir));
+	}
+
+	public static void WriteSave(string dataDir, DragonDefenderGameData data)
+	{
+		UseGameSettings();
+		GameDataSerializer.Save<DragonDefenderGameData>(SavePath(dataDir), data);
+	}
+}
