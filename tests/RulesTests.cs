@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using NUnit.Framework;
+using UnityEngine;
+
+/// <summary>
+/// The rules the jobs rest on, in process and without the scene.
+/// </summary>
+[TestFixture]
+public class RulesTests
+{
+	static string WriteResource(string path, string text)
+	{
+		string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+		Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+		File.WriteAllText(file, text);
+		return file;
+	}
+
+	[Test]
+	public void LevelCurve()
+	{
+		DDPreferences prefs = new DDPreferences();
+		Assert.AreEqual(2500, prefs.GetPointsForNextLevel(0));
+		Assert.AreEqual(6500, prefs.GetPointsForNextLevel(4));
+		Assert.AreEqual(19000, prefs.GetPointsForNextLevel(9));
+		Assert.AreEqual(24000, prefs.GetPointsForNextLevel(10));
+		Assert.AreEqual(6000, prefs.GetPointsForLevel(2));
+		Assert.AreEqual(0, prefs.GetLevelForScore(0));
+		Assert.AreEqual(1, prefs.GetLevelForScore(5999));
+		Assert.AreEqual(2, prefs.GetLevelForScore(6000));
+		Assert.AreEqual(11, prefs.GetLevelForScore(prefs.GetPointsForLevel(11)));
+		Assert.AreEqual(new[] { 1, 2, 3, 5, 8 }, new[] { Upgrades.GetFiboLevel(0), Upgrades.GetFiboLevel(1), Upgrades.GetFiboLevel(2), Upgrades.GetFiboLevel(3), Upgrades.GetFiboLevel(4) });
+	}
+
+	[Test]
+	public void SplinesRunThroughTheirEnds()
+	{
+		CRSpline spline = new CRSpline(new Vector3(-1, 0, 0), Vector3.zero, new Vector3(1, 1, 0), new Vector3(2, 0, 0), new Vector3(3, 0, 0));
+		Assert.AreEqual(Vector3.zero, spline.Interp(0f));
+		Assert.AreEqual(new Vector3(2, 0, 0), spline.Interp(1f));
+		Assert.AreEqual(new Vector3(1, 1, 0), spline.Interp(0.5f));
+
+		QuadBez quad = new QuadBez(Vector3.zero, new Vector3(2, 0, 0), new Vector3(1, 2, 0));
+		Assert.AreEqual(new Vector3(1, 1, 0), quad.Interp(0.5f));
+		Assert.AreEqual(new Vector3(2, 4, 0), quad.Velocity(0f));
+		CubicBez cubic = new CubicBez(Vector3.zero, new Vector3(3, 0, 0), new Vector3(1, 1, 0), new Vector3(2, 1, 0));
+		Assert.AreEqual(new Vector3(3, 0, 0), cubic.Interp(1f));
+	}
+
+	[Test]
+	public void CsvReaderMatchesHeadersToFieldsAndRejectsBadCells()
+	{
+		string file = WriteResource("TestAssets/rows", "nameEN\tunknown\tcosts\tupgradeType\tlevel\nShield\tx\t2.5\tbiggershield\t3\n\t\t\t\t\n");
+		CsvReader<ShopItem> reader = new CsvReader<ShopItem>(file, "\t", false);
+		Assert.AreEqual(2, reader.Table.Count);
+		Assert.AreEqual("Shield", reader.Table[0].nameEN);
+		Assert.AreEqual(2.5f, reader.Table[0].costs);
+		Assert.AreEqual(UpgradeType.BiggerShield, reader.Table[0].upgradeType);
+		Assert.AreEqual(3, reader.Table[0].level);
+		Assert.IsNull(reader.Table[1].nameEN);
+		Assert.AreEqual(UpgradeType.MoreBalls, reader.Table[1].upgradeType);
+
+		CsvReader<ShopItem> fromResources = new CsvReader<ShopItem>("TestAssets/rows", "\t", true);
+		Assert.AreEqual(2, fromResources.Table.Count);
+
+		string bad = WriteResource("TestAssets/bad", "level\n2.0\n");
+		Assert.Catch(() => new CsvReader<ShopItem>(bad, "\t", false));
+	}
+
+	[Test]
+	public void DictionarySectionsKeysAndLines()
+	{
+		string original = GameDictionary.File;
+		WriteResource("TestAssets/Locale", "// comment\n##ENGLISH\n#ButtonOk\nOK\n#NoSuchKey\nappended\n#Tutorial\nfirst\n...\nsecond<br>half\n##GERMAN\n#ButtonOk\nJa\n");
+		try
+		{
+			GameDictionary.File = "TestAssets/Locale";
+			GameDictionary.Load(GameLanguages.ENGLISH);
+			Assert.AreEqual("OK\nappended", GameDictionary.GetKey(DictKey.ButtonOk));
+			Assert.AreEqual(new[] { "first", "second<br>half" }, GameDictionary.GetLines(DictKey.Tutorial));
+			Assert.AreEqual("second<br>half", GameDictionary.GetLine(DictKey.Tutorial, 1));
+			Assert.AreEqual("first\nsecond\nhalf\n", GameDictionary.GetText(DictKey.Tutorial));
+			Assert.AreEqual(string.Empty, GameDictionary.GetKey(DictKey.None));
+			Assert.AreEqual("MISSING TRANSLATION for ButtonCancel in ENGLISH", GameDictionary.GetKey(DictKey.ButtonCancel));
+			Assert.IsFalse(GameDictionary.CheckDictKeys());
+
+			GameDictionary.Load(GameLanguages.GERMAN);
+			Assert.AreEqual("Ja", GameDictionary.GetKey(DictKey.ButtonOk));
+			Assert.IsFalse(GameDictionary.ContainsKey(DictKey.Tutorial));
+		}
+		finally
+		{
+			GameDictionary.File = original;
+			GameDictionary.Load(GameLanguages.ENGLISH);
+		}
+	}
+
+	[Test]
+	public void SerializerRoundTripsAndFallsBackToFreshData()
+	{
+		string dir = GameRun.NewDataDir();
+		DragonDefenderGameData data = new DragonDefenderGameData();
+		data.UpgradePoints = 9;
+		data.highscore = 1234;
+		data.upgradeLevels[UpgradeType.BiggerShield] = 2;
+		data.didWatchTutorial = true;
+		GameRun.WriteSave(dir, data);
+		StringAssert.DoesNotContain("highscore", File.ReadAllText(GameRun.SavePath(dir)));
+		DragonDefenderGameData loaded = GameRun.LoadSave(dir);
+		Assert.AreEqual(9, loaded.UpgradePoints);
+		Assert.AreEqual(1234, loaded.highscore);
+		Assert.AreEqual(2, loaded.upgradeLevels[UpgradeType.BiggerShield]);
+		Assert.IsTrue(loaded.didWatchTutorial);
+
+		File.WriteAllText(GameRun.SavePath(dir), "not a save");
+		Assert.AreEqual(0, GameRun.LoadSave(dir).highscore);
+		Assert.AreEqual(0, GameRun.LoadSave(GameRun.NewDataDir()).highscore);
+
+		GameDataSerializer.format = GameDataFormat.Binary;
+		try
+		{
+			string binary = System.IO.Path.Combine(dir, "save.gd");
+			GameDataSerializer.Save<DragonDefenderGameData>(binary, data);
+			DragonDefenderGameData back = GameDataSerializer.Load<DragonDefenderGameData>(binary);
+			Assert.AreEqual(1234, back.highscore);
+			Assert.AreEqual(2, back.upgradeLevels[UpgradeType.BiggerShield]);
+		}
+		finally
+		{
+			GameDataSerializer.format = GameDataFormat.XML;
+		}
+	}
+
+	[Test]
+	public void ChallengeTargetsFollowTheirLevel()
+	{
+		ChallengeHitEggsNum eggs = new ChallengeHitEggsNum(1);
+		Assert.IsFalse(eggs.Check());
+		QuestUpdateInfo hit = new QuestUpdateInfo(null, null, null, null, null, new GameObject("egg").AddComponent<DragonEgg>());
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.IsFalse(eggs.Check());
+			eggs.Update(hit);
+		}
+		Assert.IsTrue(eggs.Check());
+		Assert.AreEqual(10f, eggs.TimeLeft, 0.01f);
+		eggs.Close();
+	}
+}

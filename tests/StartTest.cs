@@ -1,0 +1,34 @@
+using NUnit.Framework;
+
+[TestFixture]
+public class StartTest
+{
+	const string Script = "wait 1\nlook\nclick ButtonPlay\nwait 5\nlook\nquit";
+
+	[Test]
+	public void FirstRunShowsTheIntroThenStartsTheTutorialRound()
+	{
+		string output = GameRun.Play(GameRun.NewDataDir(), Script);
+
+		StringAssert.Contains("ButtonPlay/Text: Play", output);
+		StringAssert.Contains("show step: 0", output);
+		StringAssert.Contains("TutorialLabel/Text: Move to turn your shield.", output);
+	}
+
+	[Test]
+	public void WatchedTutorialGoesToTheShopMenu()
+	{
+		string dir = GameRun.NewDataDir();
+		DragonDefenderGameData data = new DragonDefenderGameData();
+		data.didWatchTutorial = true;
+		data.UpgradePoints = 7;
+		GameRun.WriteSave(dir, data);
+
+		string output = GameRun.Play(dir, Script);
+
+		StringAssert.DoesNotContain("show step", output);
+		StringAssert.Contains("LabelCoins/Text: 7", output);
+		StringAssert.Contains("LabelLevel/Text: 0", output);
+		StringAssert.Contains("ShopItemDescription/Text: 400 upgrade points.", output);
+	}
+}
