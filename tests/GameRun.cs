@@ -51,10 +51,17 @@ static class GameRun
 
 	public static string SavePath(string dataDir) { return System.IO.Path.Combine(dataDir, "serialization_test.xml"); }
 
+	/// <summary>The language of the last save loaded; the test process keeps its own.</summary>
+	public static GameLanguages SavedLanguage;
+
 	public static DragonDefenderGameData LoadSave(string dataDir)
 	{
 		UseGameSettings();
-		return GameDataSerializer.Load<DragonDefenderGameData>(SavePath(dataDir));
+		GameLanguages language = GameDictionary.Language;
+		DragonDefenderGameData data = GameDataSerializer.Load<DragonDefenderGameData>(SavePath(dataDir));
+		SavedLanguage = GameDictionary.Language;
+		GameDictionary.Language = language;
+		return data;
 	}
 
 	public static void WriteSave(string dataDir, DragonDefenderGameData data)
