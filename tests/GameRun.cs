@@ -9,9 +9,17 @@ using System.Reflection;
 /// </summary>
 static class GameRun
 {
+	/// <summary>All data folders of this test run, removed when it ends.</summary>
+	static readonly string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+	static GameRun()
+	{
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (Directory.Exists(root)) Directory.Delete(root, true); };
+	}
+
 	public static string NewDataDir()
 	{
-		string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		string dir = System.IO.Path.Combine(root, Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		return dir;
 	}
