@@ -59,6 +59,11 @@ public static class Program
 				Console.WriteLine("error: " + line + ": " + e.Message);
 			}
 		}
+		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			// A phone's player leaves by sending the game to the background: the engine pauses it first.
+			Host.SendToAll("OnApplicationPause", true);
+		}
 		Host.SendToAll("OnApplicationQuit", null);
 		return 0;
 	}
