@@ -137,6 +137,12 @@ public class RoundTests
 		StringAssert.DoesNotContain("ChallengeLabel", screens[6]);
 		StringAssert.Contains("ChallengeLabel/Text", screens[7]);
 		Assert.GreaterOrEqual(GameRun.LoadSave(dir).challengesCompleted, 1);
+
+		// With more than three dragons about, the recoil challenge is among those picked. God mode
+		// keeps the guard alive until then.
+		string recoil = Play(Watched(), 2, "click ButtonPlay;w2;click ButtonProto;w1;gui god mode;w0.1;gui Back To Main Menu;w1;click ButtonPlay;w3;"
+			+ string.Concat(System.Linq.Enumerable.Repeat("w3;f;", 11)) + "look");
+		StringAssert.Contains("ChallengeLabel/Text: Shoot back 2 bolts", recoil.Split("--- screen")[1]);
 	}
 
 	[Test]
