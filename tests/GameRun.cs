@@ -57,6 +57,15 @@ static class GameRun
 		GameDataSerializer.iv = (string)typeof(DragonDefenderGameData).GetField("iv", flags).GetValue(null);
 	}
 
+	/// <summary>A fresh save whose tutorial is watched, so Play goes to the menu.</summary>
+	public static DragonDefenderGameData Watched(int points)
+	{
+		DragonDefenderGameData data = new DragonDefenderGameData();
+		data.didWatchTutorial = true;
+		data.UpgradePoints = points;
+		return data;
+	}
+
 	public static string SavePath(string dataDir) { return System.IO.Path.Combine(dataDir, "serialization_test.xml"); }
 
 	/// <summary>The language of the last save loaded; the test process keeps its own.</summary>

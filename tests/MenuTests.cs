@@ -9,14 +9,6 @@ public class MenuTests
 {
 	string dir;
 
-	static DragonDefenderGameData Save(int points)
-	{
-		DragonDefenderGameData data = new DragonDefenderGameData();
-		data.didWatchTutorial = true;
-		data.UpgradePoints = points;
-		return data;
-	}
-
 	string Play(DragonDefenderGameData save, string commands, params string[] args)
 	{
 		dir = GameRun.NewDataDir();
@@ -27,7 +19,7 @@ public class MenuTests
 	[Test]
 	public void ShopTabsFillTheListAndTheAxisMovesThroughIt()
 	{
-		string output = Play(Save(5), "click ButtonUpgrades\nwait 1\nlook\naxis Horizontal 1\nwait 1\nlook\nclick ButtonItems\nwait 1\nlook\nclick ButtonSkins\nwait 1\nlook\nclick ButtonShop\nwait 1\nlook");
+		string output = Play(GameRun.Watched(5), "click ButtonUpgrades\nwait 1\nlook\naxis Horizontal 1\nwait 1\nlook\nclick ButtonItems\nwait 1\nlook\nclick ButtonSkins\nwait 1\nlook\nclick ButtonShop\nwait 1\nlook");
 
 		string[] screens = output.Split("--- screen");
 		Assert.AreEqual(6, screens.Length);
@@ -44,7 +36,7 @@ public class MenuTests
 	[Test]
 	public void BuyingAnUpgradeTakesThePointsOrOpensTheNoMoneyPopup()
 	{
-		string output = Play(Save(5), "click ButtonUpgrades\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook\nclick ButtonUpgradeSingle\nwait 1\nlook");
+		string output = Play(GameRun.Watched(5), "click ButtonUpgrades\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook\nclick ButtonUpgradeSingle\nwait 1\nlook");
 
 		string[] screens = output.Split("--- screen");
 		StringAssert.Contains("Label/Text: Buy More Slots for 4 points?", screens[1]);
@@ -60,7 +52,7 @@ public class MenuTests
 	public void UnlockingAGatedLevelPaysItsPointsOrOpensTheNoMoneyPopup()
 	{
 		const string Unlock = "click ButtonUpgrades\nwait 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\nwait 1\nlook\nclick ButtonLock3\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook";
-		DragonDefenderGameData data = Save(5);
+		DragonDefenderGameData data = GameRun.Watched(5);
 		data.upgradeLevels[UpgradeType.BiggerShield] = 2;
 		string output = Play(data, Unlock);
 
@@ -82,7 +74,7 @@ public class MenuTests
 	public void SkinsAreBoughtEquippedAndWornInTheNextRound()
 	{
 		const string Right7 = "axis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\n";
-		string output = Play(Save(12),
+		string output = Play(GameRun.Watched(12),
 			"click ButtonSkins\nwait 1\nclick ButtonUpgradeSingle\nclick ButtonConfirm\nwait 1\n" +
 			"axis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\nclick ButtonUpgradeSingle\nclick ButtonConfirm\nwait 1\nlook\n" +
 			Right7 + "click ButtonUpgradeSingle\nwait 1\nlook\n" +
@@ -104,7 +96,7 @@ public class MenuTests
 	[Test]
 	public void PointsPackagesGoToTheStoreWhichAnswersUnpaid()
 	{
-		string output = Play(Save(5), "click ButtonShop\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook");
+		string output = Play(GameRun.Watched(5), "click ButtonShop\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook");
 
 		StringAssert.Contains("purchase of extreme_in_app failed", output);
 		StringAssert.Contains("LabelCoins/Text: 5", output.Split("--- screen")[1]);
@@ -114,7 +106,7 @@ public class MenuTests
 	[Test]
 	public void OptionsToggleSoundMusicAndLanguage()
 	{
-		string output = Play(Save(1), "click ButtonOptions\nwait 1\nlook\nclick ButtonSoundOn\nclick ButtonMusicOn\nclick ButtonEnglish\nwait 1\nlook\nclick ButtonUpgrades\nwait 1\nlook");
+		string output = Play(GameRun.Watched(1), "click ButtonOptions\nwait 1\nlook\nclick ButtonSoundOn\nclick ButtonMusicOn\nclick ButtonEnglish\nwait 1\nlook\nclick ButtonUpgrades\nwait 1\nlook");
 
 		string[] screens = output.Split("--- screen");
 		StringAssert.Contains("ButtonSoundOn/Text: Sound: on", screens[1]);
@@ -132,7 +124,7 @@ public class MenuTests
 	[Test]
 	public void RewardsAndLinksPayOnceAndOpenTheirPages()
 	{
-		DragonDefenderGameData data = Save(0);
+		DragonDefenderGameData data = GameRun.Watched(0);
 		data.timePlayed = 1000;
 		string output = Play(data, "look\nclick ButtonConfirm\nclick ButtonRateGame\nclick ButtonRateGame\nclick ButtonFacebook\nclick ButtonFacebook\nclick ButtonFree\nclick ButtonMoreGames\nclick ButtonHP\nclick HPBanner\nclick ButtonOptions\nwait 1\nlook", "--platform", "Android");
 
@@ -153,7 +145,7 @@ public class MenuTests
 	[Test]
 	public void EscapeOnTheMenuQuits()
 	{
-		string output = Play(Save(0), "key Escape\nwait 1\nlook");
+		string output = Play(GameRun.Watched(0), "key Escape\nwait 1\nlook");
 
 		StringAssert.Contains("Application.Quit", output);
 		StringAssert.DoesNotContain("--- screen", output);

@@ -15,18 +15,10 @@ public class ProgressTests
 	const string ToMenu = "click ButtonPlay\nwait 2\n";
 	const string BuyFirstUpgrade = "click ButtonUpgrades\nwait 1\nclick ButtonUpgradeSingle\nclick ButtonConfirm\nwait 1\n";
 
-	static DragonDefenderGameData Save(int points)
-	{
-		DragonDefenderGameData data = new DragonDefenderGameData();
-		data.didWatchTutorial = true;
-		data.UpgradePoints = points;
-		return data;
-	}
-
 	[Test]
 	public void ProgressIsSavedOnQuitPauseAndPurchaseAndLoadedOnTheNextStart()
 	{
-		DragonDefenderGameData data = Save(9);
+		DragonDefenderGameData data = GameRun.Watched(9);
 		data.highscore = 1234;
 		data.upgradeLevels[UpgradeType.BiggerShield] = 2;
 		data.upgradeLevels.Remove(UpgradeType.ClearScreen);
@@ -66,7 +58,7 @@ public class ProgressTests
 	[Test]
 	public void AchievementsShowTheirProgressUnlockAndGoToThePlatformsService()
 	{
-		DragonDefenderGameData data = Save(5);
+		DragonDefenderGameData data = GameRun.Watched(5);
 		data.dragonsKilled = 250;
 		string dir = GameRun.NewDataDir();
 		GameRun.WriteSave(dir, data);
@@ -141,7 +133,7 @@ public class ProgressTests
 	public void DebugMenuSetsOptionsChancesAndUpgradesWithinTheirLimits()
 	{
 		string dir = GameRun.NewDataDir();
-		GameRun.WriteSave(dir, Save(5));
+		GameRun.WriteSave(dir, GameRun.Watched(5));
 		// A pass draws a value before its buttons change it: a frame more shows the new value.
 		string output = GameRun.Play(dir, ToMenu + "click ButtonProto\nwait 1\nlook\ngui mirror controls\ngui god mode\ngui LaserShot\ngui Add 10\ngui Add 10\nwait 0.1\nlook\n"
 			+ "gui Chances\ngui +\ngui +\ngui +\nwait 0.1\nlook\ngui -\nwait 0.1\nlook\ngui Upgrades\ngui +\ngui +\ngui +\ngui -\nwait 0.1\nlook\n"

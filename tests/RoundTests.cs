@@ -12,13 +12,6 @@ public class RoundTests
 {
 	string dir;
 
-	static DragonDefenderGameData Watched()
-	{
-		DragonDefenderGameData data = new DragonDefenderGameData();
-		data.didWatchTutorial = true;
-		return data;
-	}
-
 	static string Expand(string script)
 	{
 		string[] steps = script.Split(';');
@@ -70,7 +63,7 @@ public class RoundTests
 	[Test]
 	public void TransitionBuildsTheRoundWithItsSlotsAndHud()
 	{
-		DragonDefenderGameData data = Watched();
+		DragonDefenderGameData data = GameRun.Watched(0);
 		data.upgradeLevels[UpgradeType.ItemSlots] = 2;
 		string[] screens = PlayRound(data, 1, "w0.3;look;w2.7;look;w5").Split("--- screen");
 
@@ -88,7 +81,7 @@ public class RoundTests
 	[Test]
 	public void PlayKillsDragonsBreaksEggsBeatsMothersAndMissesResetTheCombo()
 	{
-		string output = PlayRound(Watched(), 1, J2 + ";w0.5");
+		string output = PlayRound(GameRun.Watched(0), 1, J2 + ";w0.5");
 		string[] screens = output.Split("--- screen");
 
 		StringAssert.Contains("init dragon", screens[0]);
@@ -107,7 +100,7 @@ public class RoundTests
 	[Test]
 	public void CombosDropItemsThatSlotsHoldAndUseOrThatBurst()
 	{
-		DragonDefenderGameData data = Watched();
+		DragonDefenderGameData data = GameRun.Watched(0);
 		data.upgradeLevels[UpgradeType.ItemSlots] = 3;
 		data.upgradeLevels[UpgradeType.MoreBalls] = 1;
 		string[] screens = PlayRound(data, 2, J3Stored).Split("--- screen");
@@ -119,7 +112,7 @@ public class RoundTests
 		StringAssert.Contains("deactivate milfHunter", screens[2]);
 
 		// Three fire bolts with no slot to hold the item: it bursts and the laser runs out.
-		string output = PlayRound(Watched(), 3, J3Burst);
+		string output = PlayRound(GameRun.Watched(0), 3, J3Burst);
 		StringAssert.Contains("disable lasershot", output);
 		StringAssert.DoesNotContain("update item slots", output);
 	}
@@ -127,7 +120,7 @@ public class RoundTests
 	[Test]
 	public void ChallengesShowThenCompleteOrFailAndAnotherFollows()
 	{
-		string[] screens = PlayRound(Watched(), 3, J4 + ";w3;look").Split("--- screen");
+		string[] screens = PlayRound(GameRun.Watched(0), 3, J4 + ";w3;look").Split("--- screen");
 
 		StringAssert.DoesNotContain("ChallengeLabel", screens[1]);
 		StringAssert.Contains("ChallengeLabel/Text: Beat the mother before time runs out", screens[2]);
@@ -140,7 +133,7 @@ public class RoundTests
 
 		// With more than three dragons about, the recoil challenge is among those picked. God mode
 		// keeps the guard alive until then.
-		string recoil = Play(Watched(), 2, "click ButtonPlay;w2;click ButtonProto;w1;gui god mode;w0.1;gui Back To Main Menu;w1;click ButtonPlay;w3;"
+		string recoil = Play(GameRun.Watched(0), 2, "click ButtonPlay;w2;click ButtonProto;w1;gui god mode;w0.1;gui Back To Main Menu;w1;click ButtonPlay;w3;"
 			+ string.Concat(System.Linq.Enumerable.Repeat("w3;f;", 11)) + "look");
 		StringAssert.Contains("ChallengeLabel/Text: Shoot back 2 bolts", recoil.Split("--- screen")[1]);
 	}
@@ -149,7 +142,7 @@ public class RoundTests
 	public void LivesRunOutOrTheMotherReachesTheGuardAndTheRoundEnds()
 	{
 		// One kill ends the start's invincibility; then the shield turns away and bolts get through.
-		string[] screens = PlayRound(Watched(), 1, J5 + ";w1;look").Split("--- screen");
+		string[] screens = PlayRound(GameRun.Watched(0), 1, J5 + ";w1;look").Split("--- screen");
 
 		MatchCollection losses = Regex.Matches(screens[0], @"time in level ([\d.]+)");
 		Assert.AreEqual(3, losses.Count);
@@ -165,7 +158,7 @@ public class RoundTests
 
 		// Unhurt, the guard waits until the sinking mother reaches him. (Key s ends the round in the
 		// score screen test.)
-		string output = PlayRound(Watched(), 1, "w145;look");
+		string output = PlayRound(GameRun.Watched(0), 1, "w145;look");
 		StringAssert.DoesNotContain("time in level", output);
 		StringAssert.Contains("DragonHead Stop", output);
 		StringAssert.Contains("LabelScore/Text: 0", output.Split("--- screen")[1]);
@@ -174,7 +167,7 @@ public class RoundTests
 	[Test]
 	public void PauseStopsTimeAndItsButtonsWork()
 	{
-		string output = PlayRound(Watched(), 1,
+		string output = PlayRound(GameRun.Watched(0), 1,
 			"w4;click ButtonPause;w1;look;w2;look;click MirroredControlsOn;click ButtonMusicOn;" +
 			"click ButtonSoundOn;w1;click ButtonResume;w1;look;click ButtonPause;w1;click MirroredControlsOn;" +
 			"click ButtonMenu;w2;look");
@@ -198,7 +191,7 @@ public class RoundTests
 	public void ScoreScreenCountsGrantsLevelUpsSavesAndReports()
 	{
 		// One kill for 20 points, 10 short of level 1.
-		DragonDefenderGameData data = Watched();
+		DragonDefenderGameData data = GameRun.Watched(0);
 		data.totalScore = 2490;
 		data.highscore = 5;
 		const string End = ";up Fire1;key s;w1;look;press Fire1;w1.5;look;w2;look;w4;look;click ButtonContinue;w2;look";

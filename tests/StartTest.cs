@@ -19,10 +19,7 @@ public class StartTest
 	public void WatchedTutorialGoesToTheShopMenu()
 	{
 		string dir = GameRun.NewDataDir();
-		DragonDefenderGameData data = new DragonDefenderGameData();
-		data.didWatchTutorial = true;
-		data.UpgradePoints = 7;
-		GameRun.WriteSave(dir, data);
+		GameRun.WriteSave(dir, GameRun.Watched(7));
 
 		string output = GameRun.Play(dir, Script);
 
