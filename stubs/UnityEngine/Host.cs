@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		internal static readonly HashSet<string> keysDown = new HashSet<string>();
 		internal static readonly HashSet<string> buttonsDown = new HashSet<string>();
-		internal static readonly HashSet<string> buttonsUp = new HashSet<string>();
 		internal static readonly HashSet<string> buttonsHeld = new HashSet<string>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		private static readonly HashSet<string> pressedOnce = new HashSet<string>();
@@ -78,13 +77,12 @@ namespace UnityEngine
 		public static void SetSeed(int seed) { Random.generator = new System.Random(seed); }
 		public static void SetPlatform(RuntimePlatform platform) { Application.currentPlatform = platform; }
 		public static void SetDataPath(string path) { Application.dataPath = path; }
-		public static void SetScreen(int width, int height) { Screen.screenWidth = width; Screen.screenHeight = height; }
 
 		// Input for the next frame.
 		public static void KeyDown(string key) { queued.Add(() => keysDown.Add(key.ToLowerInvariant())); }
 		public static void PressButton(string button) { queued.Add(() => { buttonsDown.Add(button); buttonsHeld.Add(button); pressedOnce.Add(button); }); }
 		public static void HoldButton(string button) { queued.Add(() => { buttonsDown.Add(button); buttonsHeld.Add(button); }); }
-		public static void ReleaseButton(string button) { queued.Add(() => { buttonsHeld.Remove(button); buttonsUp.Add(button); }); }
+		public static void ReleaseButton(string button) { queued.Add(() => { buttonsHeld.Remove(button); }); }
 		public static void SetAxis(string axis, float value) { queued.Add(() => { axes[axis] = value; buttonsDown.Add(axis); }); }
 		public static void SetMousePosition(float x, float y) { Input.mouse = new Vector3(x, y, 0f); }
 		public static void ClickGui(string caption) { GUI.pendingClicks.Add(caption); }
@@ -94,10 +92,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
 			invokes.Add(new InvokeEntry { target = target, method = method, time = time });
-		}
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
 		}
 
 		private static List<MonoBehaviour> LiveBehaviours()
@@ -158,8 +152,6 @@ namespace UnityEngine
 			}
 			keysDown.Clear();
 			buttonsDown.Clear();
-			buttonsUp.Clear();
-			buttonsUp.UnionWith(pressedOnce);
 			buttonsHeld.ExceptWith(pressedOnce);
 			pressedOnce.Clear();
 			axes.Clear();
@@ -228,7 +220,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return realtime; } }
 		public static int frameCount { get { return frames; } }
 		public static float timeScale { get { return scale; } set { scale = value; } }
-		public static float fixedDeltaTime { get { return Host.FrameTime; } }
 	}
 
 	public static class Input
@@ -237,36 +228,32 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static int touchCount { get { return 0; } }
 		public static bool GetKeyDown(string name) { return Host.keysDown.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(key.ToString()); }
 		public static bool GetButtonDown(string name) { return Host.buttonsDown.Contains(name); }
-		public static bool GetButtonUp(string name) { return Host.buttonsUp.Contains(name); }
 		public static bool GetButton(string name) { return Host.buttonsHeld.Contains(name); }
 		public static float GetAxisRaw(string name)
 		{
 			float v;
 			return Host.axes.TryGetValue(name, out v) ? v : 0f;
 		}
-		public static float GetAxis(string name) { return GetAxisRaw(name); }
 	}
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
 		public TouchPhase phase;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
-	public enum KeyCode { None, Escape, Space, Return, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
+	public enum KeyCode { Escape, I, O, P, S }
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsWebPlayer, WiiPlayer, WindowsEditor, IPhonePlayer, PS3, XBOX360, Android, NaCl, FlashPlayer }
+	public enum RuntimePlatform { WindowsPlayer, IPhonePlayer, Android }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -289,14 +276,10 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
 		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
 
 	public static class Random
@@ -312,15 +295,6 @@ namespace UnityEngine
 			{
 				Vector3 v;
 				do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
-				return v;
-			}
-		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				Vector2 v;
-				do { v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
 				return v;
 			}
 		}
@@ -352,7 +326,6 @@ namespace UnityEngine
 		public TextAsset() { }
 		internal TextAsset(string content) { this.content = content; }
 		public string text { get { return content; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(content); } }
 	}
 
 	public static class Screen
@@ -368,7 +341,6 @@ namespace UnityEngine
 		private static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "", "VikingShots", "XMenu", "Dragons" };
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 	}
 
 	/// <summary>Stand-in for the platform's sign-in and leaderboard service: prints what is reported and answers false.</summary>
@@ -395,7 +367,6 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		void Authenticate(Action<bool> callback);
-		bool authenticated { get; }
 	}
 
 	internal class LocalUser : ILocalUser
@@ -405,7 +376,6 @@ namespace UnityEngine.SocialPlatforms
 			Debug.Log("Social.localUser.Authenticate");
 			if (callback != null) callback(false);
 		}
-		public bool authenticated { get { return false; } }
 	}
 }
 

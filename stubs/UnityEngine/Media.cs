@@ -8,15 +8,13 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public sealed class AnimationEvent
 	{
 		public string functionName;
 		public string stringParameter;
 		public float floatParameter;
-		public int intParameter;
-		public Object objectReferenceParameter;
 		public float time;
 	}
 
@@ -39,8 +37,6 @@ namespace UnityEngine
 		public float time { get; set; }
 		public float speed { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public float weight { get; set; }
-		public bool enabled { get { return playing; } set { playing = value; } }
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 
@@ -49,7 +45,6 @@ namespace UnityEngine
 			this.clip = clip;
 			this.name = name;
 			speed = 1f;
-			weight = 1f;
 			wrapMode = clip.wrapMode;
 		}
 	}
@@ -58,7 +53,6 @@ namespace UnityEngine
 	{
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		public WrapMode wrapMode;
 		private List<AnimationState> states = new List<AnimationState>();
 
 		public void AddClip(AnimationClip newClip, string newName)
@@ -79,7 +73,6 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
-		public bool isPlaying { get { return states.Exists(s => s.playing); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
@@ -96,11 +89,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			foreach (AnimationState s in states) { s.playing = false; s.time = 0f; }
-		}
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) { s.playing = false; s.time = 0f; }
 		}
 
 		/// <summary>Applies the current pose; the stand-in has no curves, so there is nothing to apply.</summary>
@@ -181,13 +169,11 @@ namespace UnityEngine
 		public bool mute;
 		public bool playOnAwake = true;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public int priority = 128;
 		private bool playing;
 		private float playTime;
 
 		public bool isPlaying { get { return playing; } }
-		public float time { get { return playTime; } set { playTime = value; } }
 		public int timeSamples { get { return (int)(playTime * 44100f); } set { playTime = value / 44100f; } }
 
 		public void Play()
@@ -197,7 +183,6 @@ namespace UnityEngine
 			playTime = 0f;
 		}
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip oneShot) { }
 
 		internal override void EngineEnable()
 		{
@@ -225,11 +210,7 @@ namespace UnityEngine
 		private bool playing;
 		private float elapsed;
 
-		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = true; elapsed = 0f; }
-		public void Stop() { playing = false; }
-		public void Clear() { }
-		public void Emit(int count) { }
 		public bool IsAlive() { return playing && (loop || elapsed < duration); }
 
 		internal override void EngineEnable()
@@ -249,8 +230,6 @@ namespace UnityEngine
 	{
 		public bool emit = true;
 		public void Emit() { }
-		public void Emit(int count) { }
-		public void ClearParticles() { }
 	}
 
 	public class Texture : Object
@@ -268,37 +247,19 @@ namespace UnityEngine
 		}
 	}
 
-	public class Shader : Object { }
-
 	public class Material : Object
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Shader shader;
 
 		public Material() { }
-		public Material(Material source)
-		{
-			name = source.name;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			shader = source.shader;
-		}
-		public Material(Shader shader) { this.shader = shader; }
 	}
 
 	public class Renderer : Component
 	{
 		private Material[] mats = new Material[0];
 		public bool enabled = true;
-		public bool castShadows;
-		public bool receiveShadows;
 
-		public Material sharedMaterial
-		{
-			get { return mats.Length > 0 ? mats[0] : null; }
-			set { mats = new[] { value }; }
-		}
 		public Material material
 		{
 			get
@@ -308,8 +269,6 @@ namespace UnityEngine
 			}
 			set { mats = new[] { value }; }
 		}
-		public Material[] materials { get { return mats; } set { mats = value; } }
-		public Material[] sharedMaterials { get { return mats; } set { mats = value; } }
 
 		internal override void OnCloned() { mats = (Material[])mats.Clone(); }
 	}
@@ -321,7 +280,6 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public Vector3[] normals = new Vector3[0];
-		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
 
@@ -330,7 +288,6 @@ namespace UnityEngine
 			vertices = new Vector3[0];
 			uv = new Vector2[0];
 			normals = new Vector3[0];
-			colors = new Color[0];
 			triangles = new int[0];
 		}
 
@@ -367,16 +324,12 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
+	public enum TextAnchor { UpperLeft, MiddleLeft, MiddleRight }
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public float characterSize = 1f;
-		public int fontSize;
 	}
 
 	public class GUIText : Behaviour
@@ -388,15 +341,13 @@ namespace UnityEngine
 	{
 		public static Color color { get; set; }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 
 	public sealed class GUISkin : Object { }
 
 	public sealed class GUILayoutOption
 	{
-		internal readonly float width;
-		internal GUILayoutOption(float width) { this.width = width; }
+		internal GUILayoutOption() { }
 	}
 
 	/// <summary>Immediate-mode GUI: records each pass's labels and buttons and answers host clicks.</summary>
@@ -408,8 +359,6 @@ namespace UnityEngine
 
 		public static GUISkin skin { get; set; }
 		public static Matrix4x4 matrix { get; set; }
-		public static Color color { get; set; }
-		public static bool enabled { get; set; }
 
 		internal static void BeginPass() { pass = new List<string>(); }
 		internal static void EndPass()
@@ -425,24 +374,16 @@ namespace UnityEngine
 		{
 			return pendingClicks.Remove(caption);
 		}
-
-		public static void Label(Rect position, string text) { Record(text); }
-		public static void Box(Rect position, string text) { Record(text); }
-		public static bool Button(Rect position, string text) { Record("[" + text + "]"); return Clicked(text); }
 	}
 
 	public static class GUILayout
 	{
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(width); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(height); }
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
-		public static void Space(float pixels) { }
 
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Record(text); }
 		public static void Box(string text, params GUILayoutOption[] options) { GUI.Record(text); }

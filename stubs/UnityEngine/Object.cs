@@ -221,12 +221,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
@@ -277,7 +271,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return gameObjectRef; } }
 		public Transform transform { get { return gameObjectRef.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public Animation animation { get { return gameObject.animation; } }
 		public Collider collider { get { return gameObject.collider; } }
@@ -290,13 +283,11 @@ namespace UnityEngine
 		public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
 		public bool CompareTag(string t) { return gameObject.CompareTag(t); }
 
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { gameObject.SendMessageUpwards(methodName, null, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { gameObject.SendMessageUpwards(methodName, value, options); }
@@ -388,8 +379,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; coroutines.Clear(); }
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, Time.time + time); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
 
 		internal void RunCoroutines()
 		{
@@ -529,15 +518,11 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value, Vector3.up); } }
 
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -570,8 +555,6 @@ namespace UnityEngine
 			return new Vector3(Div(unrotated.x, localScl.x), Div(unrotated.y, localScl.y), Div(unrotated.z, localScl.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
 		{
@@ -579,7 +562,6 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) localRot = localRot * q;
 			else rotation = q * rotation;
 		}
-		public void Rotate(Vector3 eulerAngles) { localRot = localRot * Quaternion.Euler(eulerAngles); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -588,13 +570,10 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.World ? translation : rotation * translation;
 		}
-
-		public void LookAt(Vector3 worldPosition) { forward = worldPosition - position; }
 	}
 
 	/// <summary>Finds and calls message methods, private ones included, on MonoBehaviours.</summary>
@@ -805,7 +784,6 @@ namespace UnityEngine
 		public Type m_Type0;
 		public Type m_Type1;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

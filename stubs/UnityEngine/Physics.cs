@@ -12,16 +12,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		public Vector3 center = Vector3.zero;
 
-		public Rigidbody attachedRigidbody
-		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parent)
-					if (t.GetComponent<Rigidbody>() != null) return t.GetComponent<Rigidbody>();
-				return null;
-			}
-		}
-
 		internal bool Live { get { return isEnabled && !destroyed && gameObject.active && gameObject.InScene; } }
 
 		internal Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
@@ -45,7 +35,7 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			float d = Live ? Intersect(ray) : -1f;
 			if (d < 0f || d > distance) return false;
-			hitInfo = new RaycastHit(this, ray.GetPoint(d), d);
+			hitInfo = new RaycastHit(this, d);
 			return true;
 		}
 	}
@@ -128,10 +118,6 @@ namespace UnityEngine
 		public Vector3 angularVelocity = Vector3.zero;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1f;
-		public float drag;
-
-		public void AddForce(Vector3 force) { velocity += force / mass; }
 	}
 
 	public class Collision
@@ -139,27 +125,20 @@ namespace UnityEngine
 		private readonly Collider other;
 		internal Collision(Collider other) { this.other = other; }
 		public GameObject gameObject { get { return other.gameObject; } }
-		public Collider collider { get { return other; } }
-		public Transform transform { get { return other.transform; } }
-		public Rigidbody rigidbody { get { return other.attachedRigidbody; } }
 	}
 
 	public struct RaycastHit
 	{
 		private Collider hitCollider;
-		private Vector3 hitPoint;
 		private float hitDistance;
 
-		internal RaycastHit(Collider c, Vector3 point, float distance)
+		internal RaycastHit(Collider c, float distance)
 		{
 			hitCollider = c;
-			hitPoint = point;
 			hitDistance = distance;
 		}
 
 		public Collider collider { get { return hitCollider; } }
-		public Transform transform { get { return hitCollider != null ? hitCollider.transform : null; } }
-		public Vector3 point { get { return hitPoint; } }
 		public float distance { get { return hitDistance; } }
 	}
 
@@ -257,7 +236,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public float depth;
 		private float fixedAspect = -1f;
 		private Rect rect = new Rect(-1f, -1f, -1f, -1f);
