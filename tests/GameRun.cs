@@ -86,4 +86,37 @@ static class GameRun
 		UseGameSettings();
 		GameDataSerializer.Save<DragonDefenderGameData>(SavePath(dataDir), data);
 	}
+
+	/// <summary>
+	/// Runs the action in process with the game data loaded from dir and a preferences object in the
+	/// scene; returns what it printed. The test process's own game data, data path, language and
+	/// preferences come back afterwards.
+	/// </summary>
+	public static string WithGameData(string dir, Action action)
+	{
+		FieldInfo field = typeof(DragonDefenderGameData).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
+		object data = field.GetValue(null);
+		string path = UnityEngine.Application.persistentDataPath;
+		GameLanguages language = GameDictionary.Language;
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		UnityEngine.GameObject preferences = new UnityEngine.GameObject("Preferences");
+		preferences.AddComponent<Preferences>().preferences = new DDPreferences();
+		try
+		{
+			Console.SetOut(log);
+			UnityEngine.Host.SetDataPath(dir);
+			field.SetValue(null, null);
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+			field.SetValue(null, data);
+			UnityEngine.Host.SetDataPath(path);
+			GameDictionary.Language = language;
+			UnityEngine.Object.DestroyImmediate(preferences);
+		}
+		return log.ToString();
+	}
 }

@@ -82,7 +82,7 @@ public class ProgressTests
 		// Achievements unlock during a round (kills, combos, challenges): in process, on a save of 500 kills.
 		data.dragonsKilled = 500;
 		GameRun.WriteSave(dir, data);
-		string log = WithGameData(dir, () =>
+		string log = GameRun.WithGameData(dir, () =>
 		{
 			Assert.IsFalse(AchievementManager.CheckForNewAchievement(Achievements.Challenges50));
 			Assert.IsTrue(AchievementManager.CheckForNewAchievement(Achievements.Kill500));
@@ -94,39 +94,6 @@ public class ProgressTests
 		DragonDefenderGameData saved = GameRun.LoadSave(dir);
 		Assert.IsTrue(saved.achievements[Achievements.Kill500]);
 		Assert.IsFalse(saved.achievements[Achievements.Challenges50]);
-	}
-
-	/// <summary>
-	/// Runs the action in process with the game data loaded from dir and a preferences object in the
-	/// scene; returns what it printed. The test process's own game data, data path, language and
-	/// preferences come back afterwards.
-	/// </summary>
-	static string WithGameData(string dir, Action action)
-	{
-		FieldInfo field = typeof(DragonDefenderGameData).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
-		object data = field.GetValue(null);
-		string path = Application.persistentDataPath;
-		GameLanguages language = GameDictionary.Language;
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		GameObject preferences = new GameObject("Preferences");
-		preferences.AddComponent<Preferences>().preferences = new DDPreferences();
-		try
-		{
-			Console.SetOut(log);
-			Host.SetDataPath(dir);
-			field.SetValue(null, null);
-			action();
-		}
-		finally
-		{
-			Console.SetOut(console);
-			field.SetValue(null, data);
-			Host.SetDataPath(path);
-			GameDictionary.Language = language;
-			UnityEngine.Object.DestroyImmediate(preferences);
-		}
-		return log.ToString();
 	}
 
 	[Test]
@@ -271,7 +238,7 @@ public class ProgressTests
 		};
 		float timeScale = Time.timeScale;
 		string dir = GameRun.NewDataDir();
-		string log = WithGameData(dir, () =>
+		string log = GameRun.WithGameData(dir, () =>
 		{
 			try
 			{

@@ -133,6 +133,23 @@ public class RulesTests
 	}
 
 	[Test]
+	public void LaserShotLastsItsSecondsAndAReuseAddsThemAgain()
+	{
+		// Level 0 of the upgrade gives 5 seconds.
+		string log = GameRun.WithGameData(GameRun.NewDataDir(), () =>
+		{
+			Upgrades.ActivateLaserShot();
+			Host.Wait(3f);
+			Upgrades.ActivateLaserShot();
+			Host.Wait(6.5f);
+			Assert.IsTrue(Upgrades.hasLasershot);
+			Host.Wait(1f);
+			Assert.IsFalse(Upgrades.hasLasershot);
+		});
+		StringAssert.Contains("disable lasershot", log);
+	}
+
+	[Test]
 	public void ChallengeTargetsFollowTheirLevel()
 	{
 		ChallengeHitEggsNum eggs = new ChallengeHitEggsNum(1);
