@@ -9,9 +9,9 @@ public static class AchievementManager {
 		switch(achievement)
 		{
 			case Achievements.Played2:
-				return DragonDefenderGameData.Instance.longestSurvival / (120f * 60f);
+				return DragonDefenderGameData.Instance.timePlayed / (120f * 60f);
 			case Achievements.Played5:
-				return DragonDefenderGameData.Instance.longestSurvival / (300f * 60f);
+				return DragonDefenderGameData.Instance.timePlayed / (300f * 60f);
 			case Achievements.Survive10:
 				return DragonDefenderGameData.Instance.longestSurvival / 600f;
 			case Achievements.Multi50:
@@ -53,7 +53,7 @@ public static class AchievementManager {
 				{
 					if(Enum.IsDefined(typeof(ItemType), type.ToString()))
 					{
-						if(type != UpgradeType.MotherDrop && Upgrades.UpgradeLevels[type] < 1) continue;
+						if(type == UpgradeType.MotherDrop || Upgrades.UpgradeLevels[type] < 1) continue;
 						
 						count++;
 					}

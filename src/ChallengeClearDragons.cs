@@ -31,9 +31,8 @@ public class ChallengeClearDragons : Challenge {
 	protected override void Init ()
 	{
 		type = ChallengeType.ClearDragons;
-		// The target falls with level and never goes below 0; at level 3 and above nothing can be
-		// below 0, so Check never passes and the challenge can only fail.
-		numDragons = Mathf.Max(3-level, 0);
+		// The target falls with level and never goes below 1: from level 2 every dragon must go.
+		numDragons = Mathf.Max(3-level, 1);
 		// Level 2 gives 9 seconds; from level 5 the time is zero or negative.
 		time = 15-level*3f;
 		name = GameDictionary.GetKey(DictKey.ClearDragonsCompleted).Replace("<numDragons>", numDragons.ToString()).Replace("<time>", time.ToString("0"));

@@ -18,8 +18,8 @@ public class ChallengeKillMotherTime : Challenge {
 	}
 	
 	public override void Update(QuestUpdateInfo info) {
-		// A killed part whose head holds at most two entries counts as the last one.
-		if(info.partKilled != null && info.partKilled.head.Length <= 2) {
+		// The part is removed before the event, so a head left with one entry is the mother beaten.
+		if(info.partKilled != null && info.partKilled.head.Length <= 1) {
 			//if this is the end
 			motherKilled = true;
 		}

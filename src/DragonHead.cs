@@ -163,6 +163,7 @@ public class DragonHead : MonoBehaviour
 	{
 		currentMotherRepeats = 0;
 		level = Preferences.Prefs.initialLevel[0];
+		sinkTime = Preferences.Prefs.initialSinkTime;
 		eggs.Clear();
 	}
 	
@@ -256,7 +257,6 @@ public class DragonHead : MonoBehaviour
 	
 	public void Init()
 	{
-		sinkTime = Preferences.Prefs.initialSinkTime;
 		sinkTimePercentage = Preferences.Prefs.sinkTimePercentage;
 		dragonShootIntervalModifier = Prefs.shotIntervalIncrement;
 		

@@ -40,8 +40,8 @@ public class InGameGUIController : AXMenuActionListener {
 			return isMirrored;
 		}
 		set {
-			// Only a real change writes the preference and mirrors, because Mirror flips x signs
-			// and running it twice restores the original layout.
+			// Only a real change writes the preference and mirrors, because Mirror flips the layout
+			// in x and running it twice restores the original layout.
 			if (isMirrored != value) {
 				DragonDefenderGameData.Instance.userPrefs.mirroredControls = value;
 				isMirrored = value;
@@ -168,7 +168,7 @@ public class InGameGUIController : AXMenuActionListener {
 	
 	void MirrorRelativeTransform (RelativeTransform t)
 	{
-		t.position.x = -t.position.x;
+		t.position.x = 1 - t.position.x;
 		t.SetPosition();
 	}
 	

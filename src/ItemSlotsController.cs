@@ -71,6 +71,7 @@ public class ItemSlotsController : MonoBehaviour
 			{
 				current.count++;
 				ret = i;
+				break;
 			}
 		}
 			

@@ -27,7 +27,7 @@ public class LaserBeam : MonoBehaviour
 		{
 			RaycastHit hit = new RaycastHit();
 			Ray ray = new Ray(transform.position, transform.up);
-			hasTarget = Physics.Raycast(ray, out hit, LayerMask.NameToLayer("Dragons"));
+			hasTarget = Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("Dragons"));
 			
 			if (hasTarget)
 			{

@@ -122,6 +122,7 @@ public class MainMenuGUIController : AXMenuActionListener {
     /// data is the offer-wall tile appended last in the in-app list.
     /// </summary>
     void SetItemDescriptionArea(XMenuSwipeContainer container){
+        buyButton.IsActive = true;
         if(container.ActiveElement.data!=null){
             itemDescriptionLabel.Text = (container.ActiveElement.data as AShopItem).Text;
         }else{
@@ -164,7 +165,6 @@ public class MainMenuGUIController : AXMenuActionListener {
         
         if(container.ActiveElement.data is ShopItem){
             buyButton.action = "ButtonBuyNow";
-            buyButton.IsActive = true;
 
             UpgradeType upgradeType = (container.ActiveElement.data as ShopItem).upgradeType;
             ShopItem i = container.ActiveElement.data as ShopItem;
@@ -201,9 +201,6 @@ public class MainMenuGUIController : AXMenuActionListener {
                 }
                 buyButton.Text=key;
                 buyLockedButton.gameObject.SetActiveRecursively(false);
-                // Runs after the three branches and sets the cost label to the item price, so even
-                // equipped or owned skins end up showing their price.
-                buyButton.transform.Find("Costs").GetComponent<XMenuLabel>().Text = i.costs.ToString("0.#");
             }else{
                 // ItemDB entries are keyed by level; index currentLevel-1 is the owned level,
                 // whose text describes the current effect.
@@ -372,12 +369,12 @@ public class MainMenuGUIController : AXMenuActionListener {
                 AddSwipeElement(item);
             }
         }else{
-            // Only level 0 of each upgrade represents it in the list. For Skin, i keeps the
-            // previous loop value, so the previous upgrade is checked again.
+            // Only level 0 of each upgrade represents it in the list; skins have their own tab.
             foreach(UpgradeType val in Enum.GetValues(typeof(UpgradeType))){
-                if(val!=UpgradeType.Skin){
-                    i = ItemDB.Items[ItemUpgradeType.Upgrade][val][0];
+                if(val==UpgradeType.Skin){
+                    continue;
                 }
+                i = ItemDB.Items[ItemUpgradeType.Upgrade][val][0];
                 if(i.shopItemType == type){
                     AddSwipeElement(i);
                 }

@@ -11,8 +11,7 @@ public class QuestMotherLevel : Quest {
 
 	public override void Update(QuestUpdateInfo info) {
 		if(info.dragonHead!= null) {
-			// The head's level is zero-based, so head level 2 reaches target 3.
-			this.currentMotherLevel = info.dragonHead.level +1 ;
+			this.currentMotherLevel = info.dragonHead.level;
 		}
 	}
 	

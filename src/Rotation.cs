@@ -9,8 +9,8 @@ public class Rotation : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// The angle field is not used here, so the rate is fixed at 10 degrees per second.
-		transform.RotateAround(pivot.transform.position, pivot.forward, 10 * Time.deltaTime);
+		// Turns angle degrees per second about the pivot.
+		transform.RotateAround(pivot.transform.position, pivot.forward, angle * Time.deltaTime);
 
 	}
 }

@@ -207,7 +207,7 @@ public class Scoring
                     {
                         comboPoints = 0;
                         ComboLevel++;
-                        SoundManager.Instance.PlayGlobalSound(1, 30);
+                        SoundManager.Instance.PlayGlobalSound(0, 30);
                         AchievementManager.CheckForNewAchievement(Achievements.Multi50);
                     }
                     else
@@ -475,9 +475,7 @@ public class Scoring
                 mothersInARow++;
                 if (mothersInARow >= Preferences.Prefs.bosshunterNum)
                 {
-                    // The bosshunter bonus goes straight into score, so unlike the other bonuses
-                    // it is not multiplied by the combo.
-                    score += Preferences.Prefs.bosshunterPoints;
+                    lastScore += Preferences.Prefs.bosshunterPoints;
                     messenger.DisplayMessage(e.part.transform.position, "Bosshunter", Preferences.Prefs.killMessageDuration, false);
                     bosshunterTimer.FireElapsedEvent();
                     DragonDefenderGameData.Instance.usedSpecialSkills[4] = true;
@@ -532,16 +530,16 @@ public class Scoring
         lastElements.Clear();
         OnScoreChanged();
         mothersKilled = 0;
-        // The frag timer is created once and re-runs itself, clearing mothersKilled every 60
-        // seconds. Reset never starts it.
+        // The frag timer is created once and recurs, clearing mothersKilled every 60 seconds.
         if (fragTimer == null)
         {
             fragTimer = Timer.Create("FragTimer");
             fragTimer.Interval = 60.0f;
+            fragTimer.IsRecurring = true;
             fragTimer.Elapsed += (a, b) => {
                 mothersKilled = 0;
-                fragTimer.Run();
             };
+            fragTimer.Run();
         }
     }
 

@@ -24,10 +24,11 @@ public class XMenuToggle : XMenuButton
     }
 
     /// <summary>
-    /// The setter ignores equal values, so this call changes nothing.
+    /// Shows the state object that matches the status.
     /// </summary>
     public void Init()
     {
-        Status = status;
+        states[0].SetActiveRecursively(!status);
+        states[1].SetActiveRecursively(status);
     }
 }

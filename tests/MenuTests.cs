@@ -19,10 +19,13 @@ public class MenuTests
 	[Test]
 	public void ShopTabsFillTheListAndTheAxisMovesThroughIt()
 	{
-		string output = Play(GameRun.Watched(5), "click ButtonUpgrades\nwait 1\nlook\naxis Horizontal 1\nwait 1\nlook\nclick ButtonItems\nwait 1\nlook\nclick ButtonSkins\nwait 1\nlook\nclick ButtonShop\nwait 1\nlook");
+		// Eight steps right reach the last of the eight items, and seven steps left the first again.
+		string items = "click ButtonItems\nwait 1\n" + string.Concat(System.Linq.Enumerable.Repeat("axis Horizontal 1\n", 8))
+			+ string.Concat(System.Linq.Enumerable.Repeat("axis Horizontal -1\n", 7)) + "wait 1\nlook";
+		string output = Play(GameRun.Watched(5), "click ButtonUpgrades\nwait 1\nlook\naxis Horizontal 1\nwait 1\nlook\nclick ButtonItems\nwait 1\nlook\nclick ButtonSkins\nwait 1\nlook\nclick ButtonShop\nwait 1\nlook\n" + items);
 
 		string[] screens = output.Split("--- screen");
-		Assert.AreEqual(6, screens.Length);
+		Assert.AreEqual(7, screens.Length);
 		StringAssert.Contains("ShopItemDescription/Text: Your shield holds 3 bolts.", screens[1]);
 		StringAssert.Contains("Costs/Text: 4", screens[1]);
 		StringAssert.Contains("Icon0/UpgradeOff", screens[1]);
@@ -31,6 +34,7 @@ public class MenuTests
 		StringAssert.Contains("ButtonUpgradeSingle/Text: Buy", screens[4]);
 		StringAssert.Contains("ShopItemDescription/Text: A hammer with a pig head.", screens[4]);
 		StringAssert.Contains("ShopItemDescription/Text: 400 upgrade points.", screens[5]);
+		StringAssert.Contains("ShopItemDescription/Text: A beaten mother drops a life 10% of the time.", screens[6]);
 	}
 
 	[Test]
@@ -83,6 +87,7 @@ public class MenuTests
 		string[] screens = output.Split("--- screen");
 		StringAssert.Contains("ShopItemDescription/Text: A helmet with antlers.", screens[1]);
 		StringAssert.Contains("ButtonUpgradeSingle/Text: Equipped", screens[1]);
+		StringAssert.Contains("Costs/Text: 0", screens[1]);
 		StringAssert.Contains("ButtonUpgradeSingle/Text: Equipped", screens[2]);
 		StringAssert.Contains("ButtonUpgradeSingle/Text: Equipped", screens[3]);
 		StringAssert.Contains("Prefabs/Guard/HammerHeads/Hammer_Pig", screens[3]);
@@ -96,7 +101,10 @@ public class MenuTests
 	[Test]
 	public void PointsPackagesGoToTheStoreWhichAnswersUnpaid()
 	{
-		string output = Play(GameRun.Watched(5), "click ButtonShop\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook");
+		// A maxed upgrade seen first switches the buy button off; the Shop tab switches it on again.
+		DragonDefenderGameData data = GameRun.Watched(5);
+		data.upgradeLevels[UpgradeType.MoreBalls] = 2;
+		string output = Play(data, "click ButtonUpgrades\nwait 1\nclick ButtonShop\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook");
 
 		StringAssert.Contains("purchase of extreme_in_app failed", output);
 		StringAssert.Contains("LabelCoins/Text: 5", output.Split("--- screen")[1]);

@@ -60,6 +60,8 @@ public class ProgressTests
 	{
 		DragonDefenderGameData data = GameRun.Watched(5);
 		data.dragonsKilled = 250;
+		data.timePlayed = 3600;
+		data.didRateGame = true;
 		string dir = GameRun.NewDataDir();
 		GameRun.WriteSave(dir, data);
 		string phone = GameRun.Play(dir, ToMenu + "click ButtonProto\nwait 1\ngui Achievements\nwait 0.1\nlook\ngui Options\ngui Back To Main Menu\nwait 1\n" + BuyFirstUpgrade
@@ -67,6 +69,8 @@ public class ProgressTests
 		string[] screens = phone.Split("--- screen");
 		StringAssert.Contains("Kill500\n0.5\n", screens[1]);
 		StringAssert.Contains("BuyUpgrade\n0\n", screens[1]);
+		StringAssert.Contains("Played2\n0.5\n", screens[1]);
+		StringAssert.Contains("UpgradeAllItems\n0\n", screens[1]);
 		string[] reports = screens[1].Split("Social.ReportScore highscores 0");
 		StringAssert.Contains("Social.ReportProgress BuyUpgrade 100\n", reports[0]);
 		StringAssert.Contains("Social.ReportProgress Kill500 50\n", reports[0]);
@@ -249,7 +253,9 @@ public class ProgressTests
 
 				GameObject rotating = make("rotating");
 				rotating.transform.position = Vector3.right;
-				rotating.AddComponent<Rotation>().pivot = make("pivot").transform;
+				Rotation rotation = rotating.AddComponent<Rotation>();
+				rotation.pivot = make("pivot").transform;
+				rotation.angle = 30f;
 				SphereCollider circle = make("circle").AddComponent<SphereCollider>();
 				circle.radius = 2f;
 				GameObject cylinder = make("cylinder");
@@ -368,7 +374,7 @@ public class ProgressTests
 				Vector3 splineStart = spline.transform.position;
 				for (int i = 0; i < 5; i++) Host.Step();
 
-				Assert.AreEqual(Mathf.Sin(2f * Mathf.Deg2Rad), rotating.transform.position.y, 1e-4f, "Rotation");
+				Assert.AreEqual(Mathf.Sin(6f * Mathf.Deg2Rad), rotating.transform.position.y, 1e-4f, "Rotation");
 				Assert.AreEqual(new Vector3(4f, 0f, 4f), cylinder.transform.localScale, "CylinderRotator");
 				Assert.AreEqual(18f, cylinder.transform.localEulerAngles.y, 1e-3f, "CylinderRotator");
 				Assert.AreEqual(Globals.swipeRadius, warningCircle.radius, "OuterCircle");
@@ -379,6 +385,9 @@ public class ProgressTests
 				Assert.IsTrue(shot.IsRecoil, "Hammer");
 				Assert.IsFalse(emitter.emit, "InnerCircle");
 
+				on.active = true;
+				toggle.Init();
+				Assert.IsTrue(off.active && !on.active, "XMenuToggle");
 				toggle.Status = true;
 				Assert.IsTrue(on.active && !off.active, "XMenuToggle");
 				background.SendMessage("OnMouseDown");

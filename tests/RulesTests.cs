@@ -163,5 +163,76 @@ public class RulesTests
 		Assert.IsTrue(eggs.Check());
 		Assert.AreEqual(10f, eggs.TimeLeft, 0.01f);
 		eggs.Close();
+
+		// From level 2 every dragon must go, never fewer than none.
+		ChallengeClearDragons clear = new ChallengeClearDragons(3);
+		StringAssert.Contains("fewer than 1 dragons", clear.GetString());
+		clear.Close();
+
+		// The killed part is gone from its head before the kill counts: one part left is the mother beaten.
+		DragonHead head = new GameObject("head").AddComponent<DragonHead>();
+		DragonPart part = new GameObject("part").AddComponent<DragonPart>();
+		part.head = head;
+		head.parts = new System.Collections.Generic.List<DragonPart> { part, part };
+		ChallengeKillMotherTime mother = new ChallengeKillMotherTime(1);
+		QuestUpdateInfo kill = new QuestUpdateInfo(null, null, part, null, null, null);
+		mother.Update(kill);
+		Assert.IsFalse(mother.Check());
+		head.parts.RemoveAt(1);
+		mother.Update(kill);
+		Assert.IsTrue(mother.Check());
+		mother.Close();
+
+		// The head's level counts from 1, as "Level N" shows it.
+		QuestMotherLevel level3 = new QuestMotherLevel(0);
+		head.level = 2;
+		level3.Update(new QuestUpdateInfo(null, null, null, head, null, null));
+		Assert.IsFalse(level3.Check());
+		head.level = 3;
+		level3.Update(new QuestUpdateInfo(null, null, null, head, null, null));
+		Assert.IsTrue(level3.Check());
+		UnityEngine.Object.DestroyImmediate(head.gameObject);
+		UnityEngine.Object.DestroyImmediate(part.gameObject);
+	}
+
+	[Test]
+	public void AnItemStacksOntoOneMatchingSlotOrTakesAFreeOne()
+	{
+		DragonDefenderGameData data = GameRun.Watched(0);
+		data.upgradeLevels[UpgradeType.ItemSlots] = 3;
+		data.upgradeLevels[UpgradeType.ItemStacks] = 1;
+		string dir = GameRun.NewDataDir();
+		GameRun.WriteSave(dir, data);
+		GameRun.WithGameData(dir, () =>
+		{
+			GameObject go = new GameObject("slots");
+			ItemSlotsController slots = go.AddComponent<ItemSlotsController>();
+			Func<ItemType, Item> item = type => { Item i = new Item(); i.type = type; return i; };
+			Item first = item(ItemType.MilfHunter);
+			Item second = item(ItemType.MilfHunter);
+			slots.items.Add(first);
+			slots.items.Add(second);
+			Assert.AreEqual(0, slots.StoreItem(item(ItemType.MilfHunter)));
+			Assert.AreEqual(2, first.count);
+			Assert.AreEqual(1, second.count);
+			Assert.AreEqual(2, slots.StoreItem(item(ItemType.SlowMotion)));
+			Assert.AreEqual(-1, slots.StoreItem(new Item()));
+			UnityEngine.Object.DestroyImmediate(go);
+		});
+	}
+
+	[Test]
+	public void TheFragTimerClearsTheMothersKilledEveryMinute()
+	{
+		GameRun.WithGameData(GameRun.NewDataDir(), () =>
+		{
+			Scoring.Instance.Reset();
+			for (int minute = 0; minute < 2; minute++)
+			{
+				Scoring.Instance.mothersKilled = 2;
+				Host.Wait(61f);
+				Assert.AreEqual(0, Scoring.Instance.mothersKilled);
+			}
+		});
 	}
 }
