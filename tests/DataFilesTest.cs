@@ -56,11 +56,14 @@ namespace Tests
                     if (row.unlockTextEN != null || row.unlockTextDE != null)
                     {
                         gated++;
-                        Assert.IsTrue(level > 0 && row.unlockTextEN.Contains("<level>") && row.unlockTextDE.Contains("<level>") && row.neededPlayerLevel > 0, t + " " + level + " gate");
+                        // The kinds of lock the shop knows: shot slots, an item slot, or the player level.
+                        string kind = row.unlockTextEN.Contains("<slots>") ? "<slots>" : row.unlockTextEN.Contains("<itemslots>") ? "<itemslots>" : "<level>";
+                        Assert.IsTrue(level > 0 && row.unlockTextDE.Contains(kind), t + " " + level + " gate");
+                        Assert.IsTrue(kind == "<itemslots>" ? row.neededUpgradePoints > 0 : row.neededPlayerLevel > 0, t + " " + level + " gate");
                     }
                 }
             }
-            Assert.AreEqual(1, gated, "gated levels");
+            Assert.AreEqual(3, gated, "gated levels");
             Assert.IsTrue(tabs.Contains(ShopItemType.Upgrade) && tabs.Contains(ShopItemType.Item), "both shop tabs need entries");
             Assert.AreEqual(1f, upgrades[UpgradeType.MorePoints][0].value);
             Assert.AreEqual(0f, upgrades[UpgradeType.FasterMulti][0].value);

@@ -105,10 +105,11 @@ public class ProgressTests
 	{
 		string dir = GameRun.NewDataDir();
 		GameRun.WriteSave(dir, GameRun.Watched(5));
-		// A pass draws a value before its buttons change it: a frame more shows the new value.
-		string output = GameRun.Play(dir, ToMenu + "click ButtonProto\nwait 1\nlook\ngui mirror controls\ngui god mode\ngui LaserShot\ngui Add 10\ngui Add 10\nwait 0.1\nlook\n"
-			+ "gui Chances\ngui +\ngui +\ngui +\nwait 0.1\nlook\ngui -\nwait 0.1\nlook\ngui Upgrades\ngui +\ngui +\ngui +\ngui -\nwait 0.1\nlook\n"
-			+ "gui Options\ngui Back To Main Menu\nwait 1\nlook\nclick ButtonProto\nwait 1\ngui Reset\nwait 0.1\nlook\ngui Back To Main Menu\nwait 1\nclick ButtonPlay\nwait 3\nkey s\nwait 5\nlook\nquit");
+		// A pass draws a value before its buttons change it: a frame more shows the new value. "+ 9" is
+		// the ninth + of the pass, "Reset 2" the money's; slider 4 is the initial sink time.
+		string output = GameRun.Play(dir, ToMenu + "click ButtonProto\nwait 1\nlook\ngui mirror controls\ngui god mode\ngui LaserShot\ngui Add 10\ngui Add 10\nslider 4 120\nwait 0.1\nlook\n"
+			+ "gui Chances\ngui +\ngui +\ngui +\nwait 0.1\nlook\ngui -\nwait 0.1\nlook\ngui Upgrades\ngui +\ngui +\ngui +\ngui -\ngui + 9\nwait 0.1\nlook\n"
+			+ "gui Options\ngui Reset 2\ngui Add 10\nwait 0.1\nlook\ngui Back To Main Menu\nwait 1\nlook\nclick ButtonProto\nwait 1\ngui Reset\nwait 0.1\nlook\ngui Back To Main Menu\nwait 1\nclick ButtonPlay\nwait 3\nkey s\nwait 5\nlook\nquit");
 		string[] screens = output.Split("--- screen");
 		StringAssert.Contains("[ ] mirror controls\n[ ] god mode\n", screens[1]);
 		StringAssert.Contains("(*) None", screens[1]);
@@ -118,14 +119,18 @@ public class ProgressTests
 		StringAssert.Contains("[x] mirror controls\n[x] god mode\n", screens[2]);
 		StringAssert.Contains("(*) LaserShot", screens[2]);
 		StringAssert.Contains("Money: 25\n", screens[2]);
+		StringAssert.Contains("<120 in 15..180>\nInitial sink time: 120s\n", screens[2]);
 		StringAssert.Contains("MultiBonus: \n2\n", screens[3]);
 		StringAssert.Contains("MultiBonus: \n1\n", screens[4]);
 		StringAssert.Contains("MoreBalls: \n1\n", screens[5]);
-		StringAssert.Contains("LabelCoins/Text: 25", screens[6]);
-		StringAssert.Contains("Icon0/UpgradeOn", screens[6]);
-		StringAssert.Contains("Money: 0\n", screens[7]);
-		StringAssert.Contains("[ ] mirror controls", screens[7]);
-		StringAssert.Contains("LabelScore/Text: 0", screens[8]);
+		StringAssert.Contains("MotherDrop: \n1\n", screens[5]);
+		StringAssert.Contains("Money: 10\n", screens[6]);
+		StringAssert.Contains("[x] mirror controls", screens[6]);
+		StringAssert.Contains("LabelCoins/Text: 10", screens[7]);
+		StringAssert.Contains("Icon0/UpgradeOn", screens[7]);
+		StringAssert.Contains("Money: 0\n", screens[8]);
+		StringAssert.Contains("[ ] mirror controls", screens[8]);
+		StringAssert.Contains("LabelScore/Text: 0", screens[9]);
 		DragonDefenderGameData save = GameRun.LoadSave(dir);
 		Assert.AreEqual(0, save.UpgradePoints);
 		Assert.AreEqual(0, save.upgradeLevels[UpgradeType.MoreBalls]);

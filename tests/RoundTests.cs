@@ -174,6 +174,12 @@ public class RoundTests
 		string[] screens = output.Split("--- screen");
 
 		Assert.AreEqual(screens[1].Substring(0, 12), screens[2].Substring(0, 12));
+		foreach (string caption in new[] { "ButtonResume/Text: Resume", "ButtonMenu/Text: Menu", "MirroredControlsOn/Text: Mirror controls", "ButtonMusicOn/Text: Music: on", "ButtonSoundOn/Text: Sound: on", "ButtonPause/Text: Pause", "ShootButton/Text: Shoot" })
+		{
+			StringAssert.Contains(caption, screens[1]);
+		}
+		// Resumed, the pause menu shrinks out of view.
+		StringAssert.DoesNotContain("ButtonResume", screens[3]);
 		Assert.AreNotEqual(screens[2].Substring(0, 12), screens[3].Substring(0, 12));
 		StringAssert.Contains("turn off music", screens[2]);
 		// Mirrored, the pause menu offers the other toggle.

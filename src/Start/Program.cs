@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Usage = "commands: click NAME, key NAME, press BUTTON, down BUTTON, up BUTTON, axis NAME VALUE, mouse X Y, gui CAPTION, wait SECONDS, look, quit";
+	const string Usage = "commands: click NAME, key NAME, press BUTTON, down BUTTON, up BUTTON, axis NAME VALUE, mouse X Y, gui CAPTION [N], slider N VALUE, wait SECONDS, look, quit";
 
 	public static int Main(string[] args)
 	{
@@ -92,6 +92,18 @@ public static class Program
 					Console.WriteLine("error: " + arg + " takes no tap now");
 					return;
 				}
+				// The finger lands on the middle of that collider; the frontmost enabled collider set in front
+				// of it there (nearer the camera, which looks along +z) takes the tap. One at the same depth does not.
+				Vector3 point = target.WorldCenter;
+				Ray ray = new Ray(new Vector3(point.x, point.y, -1000f), Vector3.forward);
+				foreach (Collider c in UnityEngine.Object.FindObjectsOfType(typeof(Collider)))
+				{
+					RaycastHit hit;
+					if (c.WorldCenter.z < target.WorldCenter.z - 0.001f && c.Raycast(ray, out hit, float.PositiveInfinity))
+					{
+						target = c;
+					}
+				}
 				target.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 				break;
 			case "key":
@@ -116,6 +128,10 @@ public static class Program
 				break;
 			case "gui":
 				Host.ClickGui(arg);
+				break;
+			case "slider":
+				string[] slider = arg.Split(' ');
+				Host.SetSlider(int.Parse(slider[0], CultureInfo.InvariantCulture), float.Parse(slider[1], CultureInfo.InvariantCulture));
 				break;
 			case "wait":
 				Host.Wait(float.Parse(arg, CultureInfo.InvariantCulture));

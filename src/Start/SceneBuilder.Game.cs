@@ -379,7 +379,9 @@ public static partial class SceneBuilder
 
 		GameObject controls = Make("Controlsleft", master.transform);
 		inGameGui.controlsLeft = controls;
-		HudPlace(Button("ShootButton", controls.transform, "ShootButton").gameObject, camera, 0.92f, 0.12f);
+		XMenuButton shoot = Button("ShootButton", controls.transform, "ShootButton");
+		shoot.Text = "Shoot";
+		HudPlace(shoot.gameObject, camera, 0.92f, 0.12f);
 		inGameGui.comboLabel = Label("ComboLabel", controls.transform);
 		TextChild(inGameGui.comboLabel.transform, "Shadow");
 		HudPlace(inGameGui.comboLabel.gameObject, camera, 0.08f, 0.88f);
@@ -394,6 +396,7 @@ public static partial class SceneBuilder
 			XMenuButton button = Button("ItemSlot" + (i + 1), controls.transform, "ItemSlot" + (i + 1));
 			ItemSlot slot = button.gameObject.AddComponent<ItemSlot>();
 			slot.button = button;
+			button.Text = "Item slot " + (i + 1);
 			GameObject counter = Make("CounterBackground", button.transform, new Vector3(0.6f, -0.6f, 0f));
 			Sprite(counter);
 			slot.counterText = TextChild(counter.transform, "Counter");
@@ -404,24 +407,30 @@ public static partial class SceneBuilder
 		inGameGui.scoreLabel = HudLabel("ScoreLabel", master.transform, new Vector3(11f, 9f, 0f));
 		inGameGui.completedGameObject = Make("Completed", master.transform, new Vector3(0f, 4f, 0f));
 		inGameGui.completedLabel = Label("CompletedLabel", inGameGui.completedGameObject.transform);
-		inGameGui.pauseButton = HudButton("ButtonPause", master.transform, "ButtonPause", new Vector3(14f, 9f, 0f));
+		inGameGui.pauseButton = HudButton("ButtonPause", master.transform, "ButtonPause", new Vector3(14f, 9f, 0f), "Pause");
 		inGameGui.pauseButton.objectsToTurnOn = new GameObject[] { pauseFlag };
 
-		// The pause menu plays its clip on real time while the game stands still.
+		// The pause menu plays its clip on real time while the game stands still: it grows from
+		// nothing into view, and shrinks back on resume.
 		GameObject pause = Make("PauseMenu", root.transform);
+		pause.transform.localScale = Vector3.zero;
 		AnimationClip clip = Clip("PauseMenu", 0.5f);
 		clip.wrapMode = WrapMode.Once;
+		foreach (string axis in new string[] { "x", "y", "z" })
+		{
+			clip.SetCurve("", typeof(Transform), "localScale." + axis, AnimationCurve.Linear(0f, 0f, 0.5f, 1f));
+		}
 		Animate(pause, false, clip);
 		HudPlace(pause, camera, 0.5f, 0.5f);
 		inGameGui.pauseMenu = pause;
-		HudButton("ButtonResume", pause.transform, "ButtonResume", new Vector3(0f, 3f, 0f)).objectsToTurnOff = new GameObject[] { pauseFlag };
-		HudButton("ButtonMenu", pause.transform, "ButtonMenu", new Vector3(0f, 1.5f, 0f)).objectsToTurnOff = new GameObject[] { pauseFlag };
-		HudButton("MirroredControlsOn", pause.transform, "MirroredControlsOn", new Vector3(0f, 0f, 0f));
-		HudButton("MirroredControlsOff", pause.transform, "MirroredControlsOff", new Vector3(0f, 0f, 0f));
-		inGameGui.buttonMusicOn = HudButton("ButtonMusicOn", pause.transform, "ButtonMusicOn", new Vector3(-1.5f, -1.5f, 0f)).gameObject;
-		inGameGui.buttonMusicOff = HudButton("ButtonMusicOff", pause.transform, "ButtonMusicOff", new Vector3(-1.5f, -1.5f, 0f)).gameObject;
-		inGameGui.buttonSoundOn = HudButton("ButtonSoundOn", pause.transform, "ButtonSoundOn", new Vector3(1.5f, -1.5f, 0f)).gameObject;
-		inGameGui.buttonSoundOff = HudButton("ButtonSoundOff", pause.transform, "ButtonSoundOff", new Vector3(1.5f, -1.5f, 0f)).gameObject;
+		HudButton("ButtonResume", pause.transform, "ButtonResume", new Vector3(0f, 3f, 0f), "Resume").objectsToTurnOff = new GameObject[] { pauseFlag };
+		HudButton("ButtonMenu", pause.transform, "ButtonMenu", new Vector3(0f, 1.5f, 0f), "Menu").objectsToTurnOff = new GameObject[] { pauseFlag };
+		HudButton("MirroredControlsOn", pause.transform, "MirroredControlsOn", new Vector3(0f, 0f, 0f), "Mirror controls");
+		HudButton("MirroredControlsOff", pause.transform, "MirroredControlsOff", new Vector3(0f, 0f, 0f), "Unmirror controls");
+		inGameGui.buttonMusicOn = HudButton("ButtonMusicOn", pause.transform, "ButtonMusicOn", new Vector3(-1.5f, -1.5f, 0f), "Music: on").gameObject;
+		inGameGui.buttonMusicOff = HudButton("ButtonMusicOff", pause.transform, "ButtonMusicOff", new Vector3(-1.5f, -1.5f, 0f), "Music: off").gameObject;
+		inGameGui.buttonSoundOn = HudButton("ButtonSoundOn", pause.transform, "ButtonSoundOn", new Vector3(1.5f, -1.5f, 0f), "Sound: on").gameObject;
+		inGameGui.buttonSoundOff = HudButton("ButtonSoundOff", pause.transform, "ButtonSoundOff", new Vector3(1.5f, -1.5f, 0f), "Sound: off").gameObject;
 	}
 
 	/// <summary>
@@ -503,10 +512,11 @@ public static partial class SceneBuilder
 		return label;
 	}
 
-	static XMenuButton HudButton(string name, Transform parent, string action, Vector3 localPosition)
+	static XMenuButton HudButton(string name, Transform parent, string action, Vector3 localPosition, string caption)
 	{
 		XMenuButton button = Button(name, parent, action);
 		button.transform.localPosition = localPosition;
+		button.Text = caption;
 		return button;
 	}
 	#endregion

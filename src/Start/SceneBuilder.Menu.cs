@@ -76,7 +76,8 @@ public static partial class SceneBuilder
 		MenuButton("ButtonOpenFeint", options.transform, "Leaderboards");
 
 		// Popup actions have no handlers: confirm and cancel close the popup themselves.
-		GameObject popup = Make("ConfirmPopup", root.transform);
+		// In front of the shop, its lock included.
+		GameObject popup = Make("ConfirmPopup", root.transform, new Vector3(0f, 0f, -2f));
 		mainMenu.confirmPopup = popup;
 		Label("Label", popup.transform);
 		Button("ButtonConfirm", popup.transform, "ButtonConfirm").objectsToTurnOff = new GameObject[] { popup };
@@ -126,7 +127,11 @@ public static partial class SceneBuilder
 			Make("UpgradeOn", levels.icons[i].transform).AddComponent<TextMesh>().text = "on";
 			Make("UpgradeOff", levels.icons[i].transform).AddComponent<TextMesh>().text = "off";
 		}
-		KeyButton("ButtonLock3", area, DictKey.ButtonUnlock);
+		// The two tracks of an item: its upgrade and its drop chance.
+		MenuButton("ButtonUpgrade1", area, "Upgrade").transform.localPosition = new Vector3(-3f, 0f, 0f);
+		MenuButton("ButtonUpgrade2", area, "Drop chance").transform.localPosition = new Vector3(3f, 0f, 0f);
+		// In front of the buy button, so that while a level is gated it takes the taps.
+		KeyButton("ButtonLock3", area, DictKey.ButtonUnlock).transform.localPosition = new Vector3(0f, 0f, -1f);
 	}
 
 	/// <summary>

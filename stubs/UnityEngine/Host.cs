@@ -86,6 +86,7 @@ namespace UnityEngine
 		public static void SetAxis(string axis, float value) { queued.Add(() => { axes[axis] = value; buttonsDown.Add(axis); }); }
 		public static void SetMousePosition(float x, float y) { Input.mouse = new Vector3(x, y, 0f); }
 		public static void ClickGui(string caption) { GUI.pendingClicks.Add(caption); }
+		public static void SetSlider(int index, float value) { GUI.pendingSliders[index] = value; }
 
 		internal static void ScheduleDestroy(Object o, float time) { pendingDestroy.Add(new KeyValuePair<Object, float>(o, time)); }
 
@@ -190,7 +191,9 @@ namespace UnityEngine
 			{
 				if (!go.active) continue;
 				TextMesh tm = go.GetComponent<TextMesh>();
-				if (tm == null || string.IsNullOrEmpty(tm.text) || (go.renderer != null && !go.renderer.enabled)) continue;
+				// Text scaled to nothing is not shown.
+				Vector3 scale = go.transform.lossyScale;
+				if (tm == null || string.IsNullOrEmpty(tm.text) || (go.renderer != null && !go.renderer.enabled) || scale.x == 0f || scale.y == 0f) continue;
 				string path = go.transform.parent != null ? go.transform.parent.name + "/" + go.name : go.name;
 				sb.Append(path).Append(": ").Append(tm.text.Replace("\n", " | ")).Append('\n');
 			}

@@ -1,4 +1,5 @@
-// Plain stand-in of the Unity 3.5 engine API: legacy animation with clip events, and audio,
+// Plain stand-in of the Unity 3.5 engine API: legacy animation with clip events and linear scale
+// curves, and audio,
 // particles, meshes, materials, textures and text as data holders; IMGUI that records what it
 // shows and answers the captions the host clicked. No rendering and no sound output.
 using System;
@@ -18,15 +19,43 @@ namespace UnityEngine
 		public float time;
 	}
 
+	/// <summary>A straight line between two keys, held at the end values outside them.</summary>
+	public sealed class AnimationCurve
+	{
+		private float timeStart, valueStart, timeEnd, valueEnd;
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			AnimationCurve curve = new AnimationCurve();
+			curve.timeStart = timeStart;
+			curve.valueStart = valueStart;
+			curve.timeEnd = timeEnd;
+			curve.valueEnd = valueEnd;
+			return curve;
+		}
+
+		public float Evaluate(float time)
+		{
+			return timeEnd > timeStart ? valueStart + (valueEnd - valueStart) * Mathf.Clamp01((time - timeStart) / (timeEnd - timeStart)) : valueEnd;
+		}
+	}
+
 	public sealed class AnimationClip : Object
 	{
 		private readonly List<AnimationEvent> clipEvents = new List<AnimationEvent>();
-		/// <summary>Settable here, since the stand-in has no curves to take it from.</summary>
+		/// <summary>Transform curves by child path and property; the stand-in knows localScale.x, .y and .z.</summary>
+		internal readonly List<KeyValuePair<string, AnimationCurve>> curves = new List<KeyValuePair<string, AnimationCurve>>();
+		/// <summary>Settable here, since the stand-in does not take it from the curves.</summary>
 		public float length = 1f;
 		public WrapMode wrapMode;
 
 		public void AddEvent(AnimationEvent e) { clipEvents.Add(e); }
 		public AnimationEvent[] events { get { return clipEvents.ToArray(); } }
+
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add(new KeyValuePair<string, AnimationCurve>(relativePath + ":" + propertyName, curve));
+		}
 	}
 
 	public sealed class AnimationState
@@ -91,8 +120,28 @@ namespace UnityEngine
 			foreach (AnimationState s in states) { s.playing = false; s.time = 0f; }
 		}
 
-		/// <summary>Applies the current pose; the stand-in has no curves, so there is nothing to apply.</summary>
-		public void Sample() { }
+		/// <summary>Applies the pose of the playing clips at their current time.</summary>
+		public void Sample()
+		{
+			foreach (AnimationState s in states)
+				if (s.playing) Apply(s);
+		}
+
+		private void Apply(AnimationState s)
+		{
+			foreach (KeyValuePair<string, AnimationCurve> curve in s.clip.curves)
+			{
+				string[] target = curve.Key.Split(':');
+				Transform t = target[0].Length == 0 ? transform : transform.Find(target[0]);
+				if (t == null) continue;
+				Vector3 scale = t.localScale;
+				float value = curve.Value.Evaluate(s.time);
+				if (target[1] == "localScale.x") scale.x = value;
+				else if (target[1] == "localScale.y") scale.y = value;
+				else if (target[1] == "localScale.z") scale.z = value;
+				t.localScale = scale;
+			}
+		}
 
 		internal override void EngineEnable()
 		{
@@ -133,9 +182,13 @@ namespace UnityEngine
 				else if (mode == WrapMode.ClampForever) s.time = Mathf.Clamp(s.time, 0f, s.length);
 				else if (s.time > s.length || s.time < 0f)
 				{
+					// A clip that runs out ends in the pose of the end it reached.
+					s.time = Mathf.Clamp(s.time, 0f, s.length);
+					Apply(s);
 					s.playing = false;
 					s.time = 0f;
 				}
+				if (s.playing) Apply(s);
 			}
 		}
 
@@ -354,25 +407,52 @@ namespace UnityEngine
 	public static class GUI
 	{
 		internal static readonly List<string> pendingClicks = new List<string>();
+		internal static readonly Dictionary<int, float> pendingSliders = new Dictionary<int, float>();
 		internal static List<string> lastPass = new List<string>();
 		private static List<string> pass = new List<string>();
+		private static Dictionary<string, int> captionsSeen = new Dictionary<string, int>();
+		private static int slidersSeen;
 
 		public static GUISkin skin { get; set; }
 		public static Matrix4x4 matrix { get; set; }
 
-		internal static void BeginPass() { pass = new List<string>(); }
+		internal static void BeginPass()
+		{
+			pass = new List<string>();
+			captionsSeen = new Dictionary<string, int>();
+			slidersSeen = 0;
+		}
+
 		internal static void EndPass()
 		{
 			foreach (string caption in pendingClicks) Debug.LogError("gui: no button or toggle '" + caption + "'");
+			foreach (int slider in pendingSliders.Keys) Debug.LogError("gui: no slider " + slider);
 			pendingClicks.Clear();
+			pendingSliders.Clear();
 			lastPass = pass;
 		}
 
 		internal static void Record(string line) { pass.Add(line); }
 
+		/// <summary>The host names the Nth control of a caption as "caption N"; the first also as "caption".</summary>
 		internal static bool Clicked(string caption)
 		{
-			return pendingClicks.Remove(caption);
+			int n;
+			captionsSeen.TryGetValue(caption, out n);
+			captionsSeen[caption] = ++n;
+			return (n == 1 && pendingClicks.Remove(caption)) || pendingClicks.Remove(caption + " " + n);
+		}
+
+		/// <summary>The value the host set for this slider of the pass (counted from 1), kept within its range.</summary>
+		internal static float Slid(float value, float leftValue, float rightValue)
+		{
+			float set;
+			if (pendingSliders.TryGetValue(++slidersSeen, out set))
+			{
+				pendingSliders.Remove(slidersSeen);
+				value = Mathf.Clamp(set, leftValue, rightValue);
+			}
+			return value;
 		}
 	}
 
@@ -403,6 +483,7 @@ namespace UnityEngine
 
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
 		{
+			value = GUI.Slid(value, leftValue, rightValue);
 			GUI.Record("<" + value.ToString("0.##", CultureInfo.InvariantCulture) + " in " + leftValue.ToString(CultureInfo.InvariantCulture) + ".." + rightValue.ToString(CultureInfo.InvariantCulture) + ">");
 			return value;
 		}
