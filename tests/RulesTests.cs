@@ -133,12 +133,33 @@ public class RulesTests
 	}
 
 	[Test]
-	public void LaserShotLastsItsSecondsAndAReuseAddsThemAgain()
+	public void LaserShotFindsTheDragonAheadLastsItsSecondsAndAReuseAddsThemAgain()
 	{
 		// Level 0 of the upgrade gives 5 seconds.
 		string log = GameRun.WithGameData(GameRun.NewDataDir(), () =>
 		{
 			Upgrades.ActivateLaserShot();
+
+			// The beam looks past anything that is not a dragon, however far the dragon is.
+			GameObject beamObject = new GameObject("beam");
+			LaserBeam beam = beamObject.AddComponent<LaserBeam>();
+			GameObject shieldObject = new GameObject("shield");
+			shieldObject.active = false;
+			beam.shield = shieldObject.AddComponent<AltShield>();
+			beam.beams = new[] { new GameObject("fire"), new GameObject("ice"), new GameObject("magic"), new GameObject("standard") };
+			GameObject wall = new GameObject("wall");
+			wall.transform.position = new Vector3(0f, 3f, 0f);
+			wall.AddComponent<BoxCollider>();
+			GameObject dragonObject = new GameObject("dragon");
+			dragonObject.layer = LayerMask.NameToLayer("Dragons");
+			dragonObject.transform.position = new Vector3(0f, 40f, 0f);
+			dragonObject.AddComponent<BoxCollider>();
+			dragonObject.AddComponent<Dragon>().values.element = Element.Ice;
+			beamObject.SendMessage("Update");
+			Assert.IsTrue(beam.HasTarget);
+			Assert.AreEqual(Element.Ice, beam.TargetElement);
+			foreach (GameObject go in new[] { beamObject, shieldObject, wall, dragonObject }) UnityEngine.Object.DestroyImmediate(go);
+			foreach (GameObject go in beam.beams) UnityEngine.Object.DestroyImmediate(go);
 			Host.Wait(3f);
 			Upgrades.ActivateLaserShot();
 			Host.Wait(6.5f);
