@@ -116,7 +116,8 @@ public class InGameGUIController : AXMenuActionListener {
 		}
 	}
 	/// <summary>
-	/// Negates x positions, so each call swaps between the right-handed and left-handed layout.
+	/// Mirrors x positions (a viewport x becomes 1 - x, a local x is negated), so each call swaps
+	/// between the right-handed and left-handed layout.
 	/// </summary>
 	public void Mirror ()
 	{
