@@ -1,3 +1,4 @@
+using System;
 using NUnit.Framework;
 
 /// <summary>
@@ -16,12 +17,17 @@ public class MenuTests
 		return GameRun.Play(dir, "click ButtonPlay\nwait 2\n" + commands + "\nquit", args);
 	}
 
+	/// <summary>Steps through the shop list, one frame a step: right for a positive count, left for a negative one.</summary>
+	static string Steps(int count)
+	{
+		return string.Concat(System.Linq.Enumerable.Repeat(count > 0 ? "axis Horizontal 1\n" : "axis Horizontal -1\n", Math.Abs(count)));
+	}
+
 	[Test]
 	public void ShopTabsFillTheListAndTheAxisMovesThroughIt()
 	{
 		// Eight steps right reach the last of the eight items, and seven steps left the first again.
-		string items = "click ButtonItems\nwait 1\n" + string.Concat(System.Linq.Enumerable.Repeat("axis Horizontal 1\n", 8))
-			+ string.Concat(System.Linq.Enumerable.Repeat("axis Horizontal -1\n", 7)) + "wait 1\nlook";
+		string items = "click ButtonItems\nwait 1\n" + Steps(8) + Steps(-7) + "wait 1\nlook";
 		string output = Play(GameRun.Watched(5), "click ButtonUpgrades\nwait 1\nlook\naxis Horizontal 1\nwait 1\nlook\nclick ButtonItems\nwait 1\nlook\nclick ButtonSkins\nwait 1\nlook\nclick ButtonShop\nwait 1\nlook\n" + items);
 
 		string[] screens = output.Split("--- screen");
@@ -66,7 +72,7 @@ public class MenuTests
 	public void UnlockingAGatedLevelPaysItsPointsOrOpensTheNoMoneyPopup()
 	{
 		// The lock lies over the buy button: a tap there opens the unlock popup.
-		const string Unlock = "click ButtonUpgrades\nwait 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\nwait 1\nlook\nclick ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook";
+		string Unlock = "click ButtonUpgrades\nwait 1\n" + Steps(5) + "wait 1\nlook\nclick ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook";
 		DragonDefenderGameData data = GameRun.Watched(5);
 		data.upgradeLevels[UpgradeType.BiggerShield] = 2;
 		string output = Play(data, Unlock);
@@ -87,7 +93,7 @@ public class MenuTests
 
 		// Clear Screen waits for five shot slots: confirming jumps back to the first item. Item
 		// stacks wait for an item slot, or for points.
-		const string Right7 = "axis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\nwait 1\nlook\n";
+		string Right7 = Steps(7) + "wait 1\nlook\n";
 		const string TapAndConfirm = "click ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook\n";
 		string[] screens2 = Play(GameRun.Watched(5), "click ButtonItems\nwait 1\n" + Right7 + TapAndConfirm + "click ButtonUpgrades\nwait 1\n" + Right7 + TapAndConfirm).Split("--- screen");
 		StringAssert.Contains("ButtonLock3/Text: Unlock", screens2[1]);
@@ -102,12 +108,11 @@ public class MenuTests
 	[Test]
 	public void SkinsAreBoughtEquippedAndWornInTheNextRound()
 	{
-		const string Right7 = "axis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\n";
 		string output = Play(GameRun.Watched(12),
 			"click ButtonSkins\nwait 1\nclick ButtonUpgradeSingle\nclick ButtonConfirm\nwait 1\n" +
-			"axis Horizontal 1\naxis Horizontal 1\naxis Horizontal 1\nclick ButtonUpgradeSingle\nclick ButtonConfirm\nwait 1\nlook\n" +
-			Right7 + "click ButtonUpgradeSingle\nwait 1\nlook\n" +
-			Right7.Replace(" 1", " -1") + "click ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonPlay\nwait 3");
+			Steps(3) + "click ButtonUpgradeSingle\nclick ButtonConfirm\nwait 1\nlook\n" +
+			Steps(7) + "click ButtonUpgradeSingle\nwait 1\nlook\n" +
+			Steps(-7) + "click ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonPlay\nwait 3");
 
 		string[] screens = output.Split("--- screen");
 		StringAssert.Contains("ShopItemDescription/Text: A helmet with antlers.", screens[1]);
