@@ -44,7 +44,7 @@ namespace UnityEngine
 	{
 		private readonly List<AnimationEvent> clipEvents = new List<AnimationEvent>();
 		/// <summary>Transform curves by child path and property; the stand-in knows localScale.x, .y and .z.</summary>
-		internal readonly List<KeyValuePair<string, AnimationCurve>> curves = new List<KeyValuePair<string, AnimationCurve>>();
+		internal readonly List<(string path, string property, AnimationCurve curve)> curves = new List<(string path, string property, AnimationCurve curve)>();
 		/// <summary>Settable here, since the stand-in does not take it from the curves.</summary>
 		public float length = 1f;
 		public WrapMode wrapMode;
@@ -54,7 +54,7 @@ namespace UnityEngine
 
 		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
 		{
-			curves.Add(new KeyValuePair<string, AnimationCurve>(relativePath + ":" + propertyName, curve));
+			curves.Add((relativePath, propertyName, curve));
 		}
 	}
 
@@ -129,16 +129,15 @@ namespace UnityEngine
 
 		private void Apply(AnimationState s)
 		{
-			foreach (KeyValuePair<string, AnimationCurve> curve in s.clip.curves)
+			foreach ((string path, string property, AnimationCurve curve) in s.clip.curves)
 			{
-				string[] target = curve.Key.Split(':');
-				Transform t = target[0].Length == 0 ? transform : transform.Find(target[0]);
+				Transform t = path.Length == 0 ? transform : transform.Find(path);
 				if (t == null) continue;
 				Vector3 scale = t.localScale;
-				float value = curve.Value.Evaluate(s.time);
-				if (target[1] == "localScale.x") scale.x = value;
-				else if (target[1] == "localScale.y") scale.y = value;
-				else if (target[1] == "localScale.z") scale.z = value;
+				float value = curve.Evaluate(s.time);
+				if (property == "localScale.x") scale.x = value;
+				else if (property == "localScale.y") scale.y = value;
+				else if (property == "localScale.z") scale.z = value;
 				t.localScale = scale;
 			}
 		}
