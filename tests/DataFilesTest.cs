@@ -59,7 +59,7 @@ namespace Tests
                         // The kinds of lock the shop knows: shot slots, an item slot, or the player level.
                         string kind = row.unlockTextEN.Contains("<slots>") ? "<slots>" : row.unlockTextEN.Contains("<itemslots>") ? "<itemslots>" : "<level>";
                         Assert.IsTrue(level > 0 && row.unlockTextDE.Contains(kind), t + " " + level + " gate");
-                        Assert.IsTrue(kind == "<itemslots>" ? row.neededUpgradePoints > 0 : row.neededPlayerLevel > 0, t + " " + level + " gate");
+                        Assert.IsTrue(kind == "<itemslots>" ? row.neededUpgradePoints == 0 : row.neededPlayerLevel > 0, t + " " + level + " gate");
                     }
                 }
             }

@@ -56,16 +56,6 @@ public class MenuTests
 		DragonDefenderGameData save = GameRun.LoadSave(dir);
 		Assert.AreEqual(1, save.upgradeLevels[UpgradeType.MoreBalls]);
 		Assert.AreEqual(1, save.UpgradePoints);
-
-		// An item's second track is its drop chance.
-		output = Play(GameRun.Watched(5), "click ButtonItems\nwait 1\nclick ButtonUpgrade2\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook");
-		screens = output.Split("--- screen");
-		StringAssert.Contains("Label/Text: Buy Extra Life for 3 points?", screens[1]);
-		StringAssert.Contains("LabelCoins/Text: 2", screens[2]);
-		save = GameRun.LoadSave(dir);
-		Assert.AreEqual(1, save.dropChanceLevels[ItemType.MotherDrop]);
-		Assert.AreEqual(0, save.upgradeLevels[UpgradeType.MotherDrop]);
-		Assert.AreEqual(2, save.UpgradePoints);
 	}
 
 	[Test]
@@ -92,17 +82,25 @@ public class MenuTests
 		Assert.AreEqual(0, GameRun.LoadSave(dir).UnlockedUpgrades[ItemUpgradeType.Upgrade][UpgradeType.BiggerShield]);
 
 		// Clear Screen waits for five shot slots: confirming jumps back to the first item. Item
-		// stacks wait for an item slot, or for points.
+		// stacks wait for an item slot: confirming pays nothing and the lock stays until one is bought.
+		// The lock leaves the tab buttons their taps.
 		string Right7 = Steps(7) + "wait 1\nlook\n";
 		const string TapAndConfirm = "click ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook\n";
-		string[] screens2 = Play(GameRun.Watched(5), "click ButtonItems\nwait 1\n" + Right7 + TapAndConfirm + "click ButtonUpgrades\nwait 1\n" + Right7 + TapAndConfirm).Split("--- screen");
+		string[] screens2 = Play(GameRun.Watched(5), "click ButtonItems\nwait 1\n" + Right7 + TapAndConfirm + "click ButtonUpgrades\nwait 1\n" + Right7 + TapAndConfirm +
+			"click ButtonUpgrades\nwait 1\n" + Steps(6) + TapAndConfirm + Steps(1) + "wait 1\nlook\n" + TapAndConfirm).Split("--- screen");
 		StringAssert.Contains("ButtonLock3/Text: Unlock", screens2[1]);
 		StringAssert.Contains("Label/Text: Buy More Slots up to level 2 to unlock.", screens2[2]);
 		StringAssert.Contains("ShopItemDescription/Text: A beaten mother drops a life 10% of the time.", screens2[3]);
 		StringAssert.Contains("ButtonLock3/Text: Unlock", screens2[4]);
-		StringAssert.Contains("Label/Text: Stacks need an item slot: buy one, or pay 2 points to unlock.", screens2[5]);
-		StringAssert.Contains("LabelCoins/Text: 3", screens2[6]);
-		Assert.AreEqual(1, GameRun.LoadSave(dir).UnlockedUpgrades[ItemUpgradeType.Upgrade][UpgradeType.ItemStacks]);
+		StringAssert.Contains("Label/Text: Stacks need an item slot: buy one first.", screens2[5]);
+		StringAssert.Contains("LabelCoins/Text: 5", screens2[6]);
+		StringAssert.Contains("ButtonLock3/Text: Unlock", screens2[6]);
+		StringAssert.Contains("LabelCoins/Text: 3", screens2[8]);
+		StringAssert.DoesNotContain("ButtonLock3", screens2[9]);
+		save = GameRun.LoadSave(dir);
+		Assert.AreEqual(1, save.upgradeLevels[UpgradeType.ItemSlots]);
+		Assert.AreEqual(1, save.upgradeLevels[UpgradeType.ItemStacks]);
+		Assert.AreEqual(0, save.UpgradePoints);
 	}
 
 	[Test]

@@ -113,7 +113,8 @@ public static partial class SceneBuilder
 		Sprite(Make("Asset", element.transform)).gameObject.AddComponent<MenuAsset>();
 		mainMenu.swipeElementPrefab = AsPrefab(element.gameObject);
 
-		Transform area = Make("DescriptionArea", shop.transform).transform;
+		// Below the tab buttons, so that the lock in front of the buy button leaves them their taps.
+		Transform area = Make("DescriptionArea", shop.transform, new Vector3(0f, -3f, 0f)).transform;
 		Label("ShopItemDescription", area);
 		// The controller sets its action: ButtonBuyNow, Equip, none or ButtonMoreGames.
 		XMenuButton buy = Button("ButtonUpgradeSingle", area, "ButtonBuyNow");
@@ -127,9 +128,6 @@ public static partial class SceneBuilder
 			Make("UpgradeOn", levels.icons[i].transform).AddComponent<TextMesh>().text = "on";
 			Make("UpgradeOff", levels.icons[i].transform).AddComponent<TextMesh>().text = "off";
 		}
-		// The two tracks of an item: its upgrade and its drop chance.
-		MenuButton("ButtonUpgrade1", area, "Upgrade").transform.localPosition = new Vector3(-3f, 0f, 0f);
-		MenuButton("ButtonUpgrade2", area, "Drop chance").transform.localPosition = new Vector3(3f, 0f, 0f);
 		// In front of the buy button, so that while a level is gated it takes the taps.
 		KeyButton("ButtonLock3", area, DictKey.ButtonUnlock).transform.localPosition = new Vector3(0f, 0f, -1f);
 	}
