@@ -46,13 +46,17 @@ public class MenuTests
 	[Test]
 	public void BuyingAnUpgradeTakesThePointsOrOpensTheNoMoneyPopup()
 	{
-		string output = Play(GameRun.Watched(5), "click ButtonUpgrades\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook\nclick ButtonUpgradeSingle\nwait 1\nlook");
+		string output = Play(GameRun.Watched(5), "click ButtonUpgrades\nwait 1\nclick ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonConfirm\nwait 1\nlook\nclick ButtonUpgradeSingle\nwait 1\nlook\nclick ButtonFree\nwait 1\nlook");
 
 		string[] screens = output.Split("--- screen");
 		StringAssert.Contains("Label/Text: Buy More Slots for 4 points?", screens[1]);
 		StringAssert.Contains("LabelCoins/Text: 1", screens[2]);
 		StringAssert.Contains("Icon0/UpgradeOn", screens[2]);
 		StringAssert.Contains("Label/Text: You do not have enough points.", screens[3]);
+		// The popup's Free! button, in front of the menu's own, opens the offer wall, not the points packages.
+		StringAssert.Contains("Offer wall would show here", screens[3]);
+		StringAssert.DoesNotContain("init InApp", screens[3]);
+		StringAssert.Contains("Label/Text: You do not have enough points.", screens[4]);
 		DragonDefenderGameData save = GameRun.LoadSave(dir);
 		Assert.AreEqual(1, save.upgradeLevels[UpgradeType.MoreBalls]);
 		Assert.AreEqual(1, save.UpgradePoints);

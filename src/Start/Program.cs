@@ -84,6 +84,14 @@ public static class Program
 					Console.WriteLine("error: no active object named " + arg);
 					return;
 				}
+				// Where several shown objects share the name, the player taps the one in front (nearest the camera).
+				foreach (GameObject other in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+				{
+					if (other.name == arg && other.transform.position.z < go.transform.position.z)
+					{
+						go = other;
+					}
+				}
 				// A tap lands on the object's collider or, for a widget, on its child's; a switched-off
 				// collider takes no taps.
 				Collider target = go.collider ?? go.GetComponentInChildren<Collider>();
