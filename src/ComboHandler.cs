@@ -22,6 +22,8 @@ public class ComboHandler
 		{
 			if (element == Element.Standard)
 			{
+				// A Standard bolt starts no run, so the run starts over with this bolt.
+				shotsInner.Clear();
 				element = shots[i].Element;
 				shotsInner.Add(shots[i]);
 			}

@@ -76,7 +76,7 @@ public class CsvReader<T> where T : new()
                 }
                 
                 //convert the value to the field type and assign it to item
-                if(columnToUse > -1 && values[columnToUse] != String.Empty)
+                if(columnToUse > -1 && columnToUse < values.Length && values[columnToUse] != String.Empty)
                 {
                     fields[i].SetValue(item,TypeDescriptor.GetConverter(fields[i].FieldType).ConvertFromString(values[columnToUse]));
                 }

@@ -28,7 +28,7 @@ public static class GameDataSerializer {
 
   /// <summary>
   /// Returns a fresh T when the file is missing, when XML fails to parse, or when a binary stream
-  /// ends early. format and isEncrypted must match how the file was written.
+  /// ends early or is corrupt. format and isEncrypted must match how the file was written.
   /// </summary>
   public static T Load<T>(string saveFile) where T : new() {
     T save = (default(T) != null)?default(T):Activator.CreateInstance<T>();
@@ -70,7 +70,7 @@ public static class GameDataSerializer {
         BinaryFormatter bf = new BinaryFormatter();
         save = (T)bf.Deserialize(stream);
         stream.Close();
-      } catch (EndOfStreamException) { // ignore EndOfStreamException and simply close the stream
+      } catch (Exception) { // a stream that ends early or is corrupt: close it and start fresh data
         stream.Close();
         return (default(T) != null)?default(T):Activator.CreateInstance<T>();
       }

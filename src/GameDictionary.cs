@@ -125,13 +125,13 @@ public static class GameDictionary
 			{			
 				try
 				{
-					// A key not present in DictKey is skipped, and following text lines still go
-					// to the previously parsed key.
+					// A key not present in DictKey is skipped along with its text lines.
 					key = (DictKey)Enum.Parse(typeof(DictKey), m.Groups["key"].Value);
 				}
 				catch(ArgumentException)
 				{
 					Debug.LogWarning("Key " + m.Groups["key"].Value + " doesn't exist in DictKey enum!");
+					key = DictKey.None;
 					continue;
 				}
 				

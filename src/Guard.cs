@@ -153,7 +153,7 @@ public class Guard : MonoBehaviour
 				}
 			}
 			
-			// Every setter call with zero lives triggers GameOver again, including repeated hits.
+			// A setter call that leaves no lives ends the game; GameOver runs once per round.
 			if (lifes < 1)
 			{
 				GameOver();
@@ -449,7 +449,10 @@ public class Guard : MonoBehaviour
 		
 		Upgrades.hasLasershot = false;
 		
-		dragonHead.DragonSharedMaterial.color = Color.white;
+		if (dragonHead.DragonSharedMaterial != null)
+		{
+			dragonHead.DragonSharedMaterial.color = Color.white;
+		}
 		
 		Upgrades.isMilfHunterActive = false;
 		
@@ -461,6 +464,12 @@ public class Guard : MonoBehaviour
 	private GameMessage gameOverMessage;
 	private void GameOver()
 	{
+		// The round's time stops here, so a second call before the next round does nothing.
+		if (!Scoring.Instance.IsLevelRunning)
+		{
+			return;
+		}
+		
 		CleanUp();
 		
 		dragonHead.Stop();

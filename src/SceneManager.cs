@@ -78,11 +78,14 @@ public class SceneManager : MonoBehaviour
 	
 	void Update()
 	{
-        // Pressing S ends the round by sending GameOver to the first Guard found.
+        // Pressing S ends the round by sending GameOver to the first active Guard found.
         if (Input.GetKeyDown("s"))
         {
             Guard guard = FindObjectOfType(typeof(Guard)) as Guard;
-            guard.SendMessage("GameOver");
+            if (guard != null)
+            {
+                guard.SendMessage("GameOver");
+            }
         }
 	}
 	

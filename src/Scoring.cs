@@ -161,8 +161,8 @@ public class Scoring
     }
 
     /// <summary>
-    /// Calls RegisterHandlers again on each read until a messenger is found. Every attempt that
-    /// finds a head subscribes the handlers once more.
+    /// Calls RegisterHandlers again on each read until a messenger is found. The handlers are
+    /// subscribed once however often that runs.
     /// </summary>
     public static Scoring Instance
     {
@@ -299,7 +299,9 @@ public class Scoring
         DragonHead head = Quests.Head;
         if (head != null)
         {
+            head.DragonKilled -= HandleHeadDragonKilled;
             head.DragonKilled += HandleHeadDragonKilled;
+            Quests.QuestCompleted -= HandleQuestCompleted;
             Quests.QuestCompleted += HandleQuestCompleted;
             GameObject messengerObject = GameObject.Find("GameMessenger");
             if (messengerObject != null)

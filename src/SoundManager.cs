@@ -296,7 +296,7 @@ public class SoundManager : MonoBehaviour
             }
             else
             {
-                clip.audio.mute = true;
+                clip.audio.mute = !isMusicActive;
                 clip.audio.volume = 1.0f;
             }
         }
@@ -316,6 +316,7 @@ public class SoundManager : MonoBehaviour
             t += Time.deltaTime;
             yield return 0;
         }
+        clip2.audio.volume = 1.0f;
         StopMusic(id1);
     }
 

@@ -35,7 +35,7 @@ public class SplineTest : MonoBehaviour
 
         t += Time.deltaTime * direction;
 
-        // t can overshoot time by one frame. Only the lower end is clamped.
+        // t can overshoot either end by one frame; it is clamped back to the end it passed.
         if (t > time || t < 0.0f)
         {
             direction = -direction;
@@ -43,6 +43,10 @@ public class SplineTest : MonoBehaviour
         if (t < 0.0f)
         {
             t = 0.0f;
+        }
+        if (t > time)
+        {
+            t = time;
         }
 	}
 }

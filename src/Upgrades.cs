@@ -190,7 +190,7 @@ public static class Upgrades
 	{
 		if (milfHunterTimer != null)
 		{
-			milfHunterTimer.Stop();
+			milfHunterTimer.Close(false);
 		}
 		
 	    if(head.DragonSharedMaterial != null)
@@ -205,7 +205,10 @@ public static class Upgrades
 		milfHunterTimer.Elapsed += delegate {
 		    isMilfHunterActive = false;
 		    milfHunterTimer = null;
-            head.DragonSharedMaterial.color = new Color(1f, 1f, 1f, 1f);
+            if(head.DragonSharedMaterial != null)
+            {
+                head.DragonSharedMaterial.color = new Color(1f, 1f, 1f, 1f);
+            }
             Debug.Log("deactivate milfHunter");
 			};
 		

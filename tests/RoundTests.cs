@@ -162,6 +162,10 @@ public class RoundTests
 		StringAssert.DoesNotContain("time in level", output);
 		StringAssert.Contains("DragonHead Stop", output);
 		StringAssert.Contains("LabelScore/Text: 0", output.Split("--- screen")[1]);
+
+		// The round ends once, however often something ends it.
+		output = PlayRound(GameRun.Watched(0), 1, "w3;key s;w0.5;key s;w1");
+		Assert.AreEqual(1, Count(output, "DragonHead Stop"));
 	}
 
 	[Test]

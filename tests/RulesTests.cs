@@ -64,6 +64,10 @@ public class RulesTests
 		CsvReader<ShopItem> fromResources = new CsvReader<ShopItem>("TestAssets/rows", "\t", true);
 		Assert.AreEqual(2, fromResources.Table.Count);
 
+		// A line with fewer fields than the header leaves the missing ones at their defaults.
+		string shortLine = WriteResource("TestAssets/short", "nameEN\tcosts\nAxe\n");
+		Assert.AreEqual("Axe", new CsvReader<ShopItem>(shortLine, "\t", false).Table[0].nameEN);
+
 		string bad = WriteResource("TestAssets/bad", "level\n2.0\n");
 		Assert.Catch(() => new CsvReader<ShopItem>(bad, "\t", false));
 	}
@@ -77,7 +81,7 @@ public class RulesTests
 		{
 			GameDictionary.File = "TestAssets/Locale";
 			GameDictionary.Load(GameLanguages.ENGLISH);
-			Assert.AreEqual("OK\nappended", GameDictionary.GetKey(DictKey.ButtonOk));
+			Assert.AreEqual("OK", GameDictionary.GetKey(DictKey.ButtonOk));
 			Assert.AreEqual(new[] { "first", "second<br>half" }, GameDictionary.GetLines(DictKey.Tutorial));
 			Assert.AreEqual("second<br>half", GameDictionary.GetLine(DictKey.Tutorial, 1));
 			Assert.AreEqual("first\nsecond\nhalf\n", GameDictionary.GetText(DictKey.Tutorial));
