@@ -106,6 +106,12 @@ public class InGameGUIController : AXMenuActionListener {
 		ToggleButtons();
 	}
 
+	void OnDisable () {
+		Scoring.Instance.ScoreChanged -= new System.EventHandler(HandleScoreChanged);
+		Quests.QuestCompleted -= new System.EventHandler<QuestCompletedEventArgs>(HandleQuestCompleted);
+		slotsController.SlotsChanged -= new System.EventHandler(HandleSlotsControllerSlotsChanged);
+	}
+
 	public void DisableSwipeDisplay(bool state)
 	{
 		// Toggles only when the current state disagrees, so repeated calls with the same argument

@@ -629,9 +629,9 @@ public class MainMenuGUIController : AXMenuActionListener {
 
     void ShowNoMoneyDialog(){
         string t = GameDictionary.GetText(DictKey.ShopPurchaseMissingCreditsText);
-        // Confirm leads to the in-app shop and cancel to the upgrades list, and the free-points
-        // button is shown.
-        SetPopup(t,"ButtonShop","ButtonUpgrades", DictKey.ButtonGetFreePoints, DictKey.ButtonBuyPoints,true);
+        // Confirm (buy points) leads to the in-app shop and cancel to the upgrades list, and the
+        // free-points button is shown.
+        SetPopup(t,"ButtonShop","ButtonUpgrades", DictKey.ButtonBuyPoints, DictKey.ButtonCancel,true);
     }
 
     /// <summary>

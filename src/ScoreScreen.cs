@@ -114,6 +114,8 @@ public class ScoreScreen : MonoBehaviour
 			Debug.Log("lastLevel: " + lastLevel + " level: " + level);
 			LevelUp(level - lastLevel);
 		}
+		// The bar shows the final total too, also after a skip.
+		xpProgressBar.localScale = new Vector3((float)(DragonDefenderGameData.Instance.totalScore - Preferences.Prefs.GetPointsForLevel(level)) / (float)Preferences.Prefs.GetPointsForNextLevel(level), 1, 1);
 		if (score > DragonDefenderGameData.Instance.highscore)
 			DragonDefenderGameData.Instance.highscore = score;
 		UpdateDisplay();

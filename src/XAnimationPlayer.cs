@@ -49,7 +49,9 @@ public class XAnimationPlayer : MonoBehaviour
 	public void Play()
 	{
 		CurrentFrame = 0;
-		// Frame 0 is shown first, and the coroutine waits before each advance.
+		// Frame 0 is shown first, and the coroutine waits before each advance. A running
+		// animation is restarted, not played twice.
+		StopAllCoroutines();
 		StartCoroutine(PlayRoutine());	
 		isPlaying = true;
 	}
@@ -83,6 +85,9 @@ public class XAnimationPlayer : MonoBehaviour
 	
 	private void SetToFrame(int frame)
 	{
+        // Before any animation is played there is no frame to show.
+        if(animation.numFrames == 0)
+            return;
         frame %= animation.numFrames;
         currentRect = animation.firstFrame;
         // Frames sit in one row to the right of the first frame, each with the same width.

@@ -184,7 +184,9 @@ public class XMenuController : MonoBehaviour
 	{
 		button.Clicked -= new System.EventHandler(HandleButtonClicked);
 		
-		buttons.Remove(button.action);
+		// A newer button that replaced this one under the same action stays registered.
+		if (buttons.ContainsKey(button.action) && buttons[button.action] == button)
+			buttons.Remove(button.action);
 	}
 	
 	void HandleButtonClicked (object sender, System.EventArgs args)

@@ -54,9 +54,9 @@ public class XMenuSwipeContainer : MonoBehaviour {
 		}
 		set
 		{
+			// SetActiveSwipeElement raises ActiveElementChanged when the index changes.
 			SetActiveSwipeElement(value);
 			MoveToElement(value, inertiaDuration);
-			OnActiveElementChanged();
 		}
 	}
 	public float NormalizedIndex

@@ -271,8 +271,8 @@ public class XMenuTextComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Greedy word wrap: breaks at the last space that starts before charsPerLine chars past the
-    /// line start. Example with 10: "one two three four" gives "one two \nthree four".
+    /// Greedy word wrap: breaks at the last space at most charsPerLine chars past the line
+    /// start. Example with 10: "one two three four" gives "one two \nthree four".
     /// </summary>
     string WrapText(string input)
     {
@@ -288,7 +288,7 @@ public class XMenuTextComponent : MonoBehaviour
         int ei = 0;
         while (startIndex != -1)
         {
-            while ((startIndex = input.IndexOf(" ", ei)) < charsPerLine + endIndex && startIndex != -1)
+            while ((startIndex = input.IndexOf(" ", ei)) <= charsPerLine + endIndex && startIndex != -1)
             {
                 ei = startIndex + 1;
             }

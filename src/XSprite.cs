@@ -109,7 +109,7 @@ public class XSprite : MonoBehaviour
 	{
 		get
 		{
-			return !(lastSubMesh == subMesh);
+			return !(lastSubMesh == SubMesh);
 		}
 	}
 	
@@ -175,7 +175,8 @@ public class XSprite : MonoBehaviour
 		uvMin.y = coords.y;
 		uvMax.x = coords.x + coords.width;
 		uvMax.y = coords.y + coords.height;
-		AdjustAspectRatio();
+		if(lockAspectRatio)
+			AdjustAspectRatio();
 	}
 	
 	public void SetUvCoordinates(Rect coords, bool flipped)
@@ -202,6 +203,9 @@ public class XSprite : MonoBehaviour
 	
 	public void AdjustAspectRatio()
 	{
+		// A sprite without a material has no texture to take the aspect from.
+		if(materials == null || materials.Length == 0)
+			return;
 		Vector3 scale = transform.lossyScale;
 		
 		float w = CurrentMaterial.mainTexture.width*(uvMax.x - uvMin.x);
