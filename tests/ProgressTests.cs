@@ -226,6 +226,14 @@ public class ProgressTests
 			Assert.AreEqual(-1f, b.xMan.transform.position.z, 1e-5f);
 			Assert.IsFalse(batch.renderer.enabled);
 			Assert.IsFalse(batch.enabled);
+
+			// Only the aspect lock rescales a sprite; a locked one without a material keeps its scale.
+			b.SetUvCoordinates(new Rect(0f, 0f, 0.5f, 0.25f));
+			Assert.AreEqual(Vector3.one, b.transform.localScale);
+			b.lockAspectRatio = true;
+			b.materials = new Material[0];
+			b.SetUvCoordinates(new Rect(0f, 0f, 0.5f, 0.25f));
+			Assert.AreEqual(Vector3.one, b.transform.localScale);
 		}
 		finally
 		{
@@ -363,7 +371,8 @@ public class ProgressTests
 				delta.AddComponent<DeltaTimeTest>();
 				GameObject player = make("player");
 				player.AddComponent<XSprite>().materials = new[] { Mat("dragon") };
-				player.AddComponent<XAnimationPlayer>();
+				// A frame set before any animation shows nothing yet.
+				player.AddComponent<XAnimationPlayer>().CurrentFrame = 1;
 				player.AddComponent<AnimationPlayerTest>();
 				GameObject head = make("head");
 				head.active = false;
@@ -376,6 +385,8 @@ public class ProgressTests
 				checks.AddComponent<SoundManagerTest>();
 
 				Host.Step();
+				// Played again while playing, the animation restarts at its own pace.
+				player.GetComponent<XAnimationPlayer>().Play();
 				Vector3 splineStart = spline.transform.position;
 				for (int i = 0; i < 5; i++) Host.Step();
 
