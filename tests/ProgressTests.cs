@@ -447,6 +447,11 @@ public class ProgressTests
 				Assert.AreEqual(0f, Time.timeScale, "DeltaTimeTest");
 				Time.timeScale = timeScale;
 				Assert.IsTrue(Array.Exists(sound.GetComponentsInChildren<AudioSource>(), source => source.clip == sound.musicClips[0] && source.isPlaying), "SoundManagerTest");
+				// Music turned off and on again within its fade stays on.
+				sound.IsMusicActive = false;
+				sound.IsMusicActive = true;
+				Host.Wait(1f);
+				Assert.IsTrue(Array.Exists(sound.GetComponentsInChildren<AudioSource>(), source => source.clip == sound.musicClips[0] && !source.mute), "SoundManager");
 				Host.ClickGui("Exit");
 				Host.Step();
 			}
