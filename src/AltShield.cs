@@ -28,14 +28,14 @@ public class AltShield : MonoBehaviour
 	{
 		// The upgrade level picks which shield graphic is shown, so shieldGraphics needs an entry
 		// for every level.
-		int i = Upgrades.UpgradeLevels[UpgradeType.BiggerShield];
+		int shieldLevel = Upgrades.UpgradeLevels[UpgradeType.BiggerShield];
 		
 		for (int j = 0; j < shieldGraphics.Length; j++)
 		{
-			shieldGraphics[j].SetActiveRecursively(j == i);
+			shieldGraphics[j].SetActiveRecursively(j == shieldLevel);
 		}
 
-		sprite = shieldGraphics[i].GetComponent<XSprite>();
+		sprite = shieldGraphics[shieldLevel].GetComponent<XSprite>();
 	}
 	
 	

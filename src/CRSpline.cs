@@ -56,7 +56,7 @@ public class CRSpline
 		Vector3 prev = Interp(0);
 		for(int i=1;i<=20;i++) 
 		{
-			float pm = (float)(i)/20f;
+			float pm = i / 20f;
 			Vector3 current = Interp(pm);
 			Gizmos.DrawLine(current, prev);
 			prev = current;

@@ -36,7 +36,7 @@ public class CubicBez
 		Vector3 prev = st;
 		for(int i=1;i<=20;i++) 
 		{
-			float pm = (float)(i)/20f;
+			float pm = i / 20f;
 			Vector3 current = Interp(pm);
 			Gizmos.DrawLine(current, prev);
 			prev = current;

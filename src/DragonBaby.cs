@@ -72,7 +72,6 @@ public class DragonBaby : MonoBehaviour
     /// <summary>
     /// deactivates the baby
     /// </summary>
-    /// <see cref="BabyManager#Remove"/>
     public void Remove()
     {
         gameObject.SetActiveRecursively(false);

@@ -19,7 +19,7 @@ public class DragonFactory : MonoBehaviour {
     public int maxDragonsInc = 1;
 
     /// <summary>
-    /// 0 = lightDragons, 1 = standardDragons, 2 = darkDragons
+    /// Indexed by EnemyType: 0 = Light, 1 = Medium, 2 = Heavy
     /// </summary>
     public float[] chances = new float[3];
     public float specialDragonInc = 0.01f;
@@ -92,7 +92,7 @@ public class DragonFactory : MonoBehaviour {
 		
 		// The enemy type index also picks the prefab, so dragonPrefabs must follow the same order
 		// as chances.
-		GameObject dragonObject = (GameObject)GameObjectPool.GameObjectExtensions.InstantiateFromPool(dragonPrefabs[(int)type]); //being instantiated from object pooling
+		GameObject dragonObject = GameObjectPool.GameObjectExtensions.InstantiateFromPool(dragonPrefabs[(int)type]); //being instantiated from object pooling
 		
 		Dragon newDragon = dragonObject.GetComponent<Dragon>();
 		Path pathObject = GetComponent<PathFactory>().GetNewPath(newDragon.values.type);
@@ -101,7 +101,7 @@ public class DragonFactory : MonoBehaviour {
 		int randomPathIndex = Random.Range(0, pathObject.positions.Count);
 		// Light enemies always start at the beginning of the path; other types start at a random
 		// point on it.
-		dragonObject.GetComponent<Dragon>().PathIndex = newDragon.values.type != EnemyType.Light ? randomPathIndex : 0;
+		newDragon.PathIndex = newDragon.values.type != EnemyType.Light ? randomPathIndex : 0;
 		
 		random = Random.value;
 		

@@ -67,8 +67,6 @@ public class DragonHead : MonoBehaviour
 	private int resetIndex = -1;
 	private int currentMotherRepeats = 0;
 	
-	private static EventHandler bc;
-
 	private void OnDragonKilled(Dragon dragon, DragonPart part, Shot shot, DragonEgg egg, bool addedPart)
 	{
 		if(DragonKilled != null)
@@ -213,15 +211,15 @@ public class DragonHead : MonoBehaviour
 			return activeDragons.Count;
 		}
 		
-		int j = 0;
+		int count = 0;
 		foreach(Dragon dragon in activeDragons)
 		{
 			if (dragon.values.element == e)
 			{
-				j++;
+				count++;
 			}
 		}
-		return j;
+		return count;
 	}
 	
 	public int GetNumEggs(Element e)
@@ -231,28 +229,28 @@ public class DragonHead : MonoBehaviour
 			return eggs.Count;
 		}
 		
-		int j = 0;
+		int count = 0;
 		foreach(DragonEgg egg in eggs)
 		{
 			if (egg.element == e)
 			{
-				j++;
+				count++;
 			}
 		}
-		return j;
+		return count;
 	}
 	
 	public int GetNumPartsOfElement(Element e)
 	{
-		int j = 0;
+		int count = 0;
 		foreach(DragonPart part in parts)
 		{
 			if (part.element == e)
 			{
-				j++;
+				count++;
 			}
 		}
-		return j;
+		return count;
 	}
 	
 	public void Init()
@@ -278,22 +276,22 @@ public class DragonHead : MonoBehaviour
 		pathIndex = 0;
 		path = pathFactory.GetMotherPath(speed, sinkTime);
 		// The body length grows with the level but is capped at motherLevelLimit; the loop builds
-		// maxHeadIndex+1 parts, with index 0 as the head.
-		int maxHeadIndex = Mathf.Min(level, Preferences.Prefs.motherLevelLimit);
-		for (int i = maxHeadIndex; i >= 0; i--)
+		// tailIndex+1 parts, with index 0 as the head.
+		int tailIndex = Mathf.Min(level, Preferences.Prefs.motherLevelLimit);
+		for (int i = tailIndex; i >= 0; i--)
 		{
 			int state = 0;
 			Element e = (Element)UnityEngine.Random.Range(0, 3);
-			GameObject prefab = null;
+			GameObject partObject = null;
 			if (i == 0)
 			{
-				prefab = dragonHeadPrefabs[(int)e].InstantiateFromPool();
+				partObject = dragonHeadPrefabs[(int)e].InstantiateFromPool();
 			}
 			else
 			{
-				if (i == maxHeadIndex)
+				if (i == tailIndex)
 				{
-					// The last part always uses prefab state 3; the middle parts pick state 0–2 at
+					// The last part always uses partObject state 3; the middle parts pick state 0–2 at
 					// random.
 					state = 3;
 				}
@@ -301,9 +299,9 @@ public class DragonHead : MonoBehaviour
 				{
 					state = UnityEngine.Random.Range(0, 3);
 				}
-				prefab = dragonPartPrefabs[state].InstantiateFromPool();
+				partObject = dragonPartPrefabs[state].InstantiateFromPool();
 			}
-			DragonPart part = prefab.GetComponentInChildren<DragonPart>();
+			DragonPart part = partObject.GetComponentInChildren<DragonPart>();
 			part.element =  e;
 			part.state = state;
 			part.transform.position = path.positions[0];
@@ -316,8 +314,8 @@ public class DragonHead : MonoBehaviour
 		}
 		// The tail takes the head's element, which the hit handling relies on when it recolours
 		// both.
-		parts[maxHeadIndex].element = parts[0].element;
-		parts[maxHeadIndex].UpdateUVs();
+		parts[tailIndex].element = parts[0].element;
+		parts[tailIndex].UpdateUVs();
 		
 		OpenMouth(HeadState.Closed);
 		
@@ -421,11 +419,11 @@ public class DragonHead : MonoBehaviour
 		Vector3 newPosition = parts[headIndex].transform.position + headDirection;
 		parts[headIndex].transform.position = newPosition;
 		
-		//Calculate prefered direction
-		Vector3 preferedDir = -Mathf.Sign(headDirection.x) * Vector3.forward;
+		//Calculate preferred direction
+		Vector3 preferredDir = -Mathf.Sign(headDirection.x) * Vector3.forward;
 		//Invert if head is on the right!
 		if(resetIndex != -1)
-			preferedDir = -preferedDir;
+			preferredDir = -preferredDir;
 		
 		if(resetIndex != -1)
 			headDirection = -headDirection;
@@ -433,7 +431,7 @@ public class DragonHead : MonoBehaviour
 		// Skipped on a paused frame: a zero headDirection would give LookRotation a zero up
 		// vector.
 		if(Time.deltaTime > 0)
-			parts[headIndex].transform.rotation = Quaternion.LookRotation(preferedDir, Vector3.Cross(headDirection, preferedDir));
+			parts[headIndex].transform.rotation = Quaternion.LookRotation(preferredDir, Vector3.Cross(headDirection, preferredDir));
 		
 		// Walk the chain from the leading part outward; stop is one past the last index in the
 		// walking direction.
@@ -446,10 +444,10 @@ public class DragonHead : MonoBehaviour
 			else
 				headDirection = parts[i-dir].dock.position + Vector3.forward * SuperMan.Instance.depthSteps * i * 2.0f - parts[i].transform.position;
 			
-			preferedDir = -Mathf.Sign(headDirection.x) * Vector3.forward;
+			preferredDir = -Mathf.Sign(headDirection.x) * Vector3.forward;
 			//Invert if head is on the right!
 			if(resetIndex != -1)
-				preferedDir = -preferedDir;
+				preferredDir = -preferredDir;
 			
 			parts[i].transform.Translate(headDirection, Space.World);
 			
@@ -500,7 +498,7 @@ public class DragonHead : MonoBehaviour
 		Shot s = c.GetComponent<Shot>();
 		if(s != null)
 		{
-			if(s.Element == parts[0].GetComponent<DragonPart>().element)
+			if(s.Element == parts[0].element)
 			{
 				// Index 1 is the part behind the head; the head itself is removed only when it is
 				// the last part left.
@@ -602,10 +600,10 @@ public class DragonHead : MonoBehaviour
 		{
 			Item item = new Item();
 			item.type = ItemType.MotherDrop;
-			GameObject prefab = GameObject.Instantiate(((DragonEgg)dragonEggPrefab.GetComponent<DragonEgg>()).itemPrefab,
+			GameObject itemDropObject = GameObject.Instantiate(dragonEggPrefab.GetComponent<DragonEgg>().itemPrefab,
 				lastPosition, Quaternion.identity) as GameObject;
-			prefab.GetComponent<ItemDrop>().item = item;
-			prefab.GetComponent<ItemDrop>().dragonHead = this;
+			itemDropObject.GetComponent<ItemDrop>().item = item;
+			itemDropObject.GetComponent<ItemDrop>().dragonHead = this;
 		}
 		
 		currentMotherRepeats++;
@@ -735,7 +733,7 @@ public class DragonHead : MonoBehaviour
 		// Slow-motion length comes from the upgrade level; an earlier timer is closed first so
 		// only one slow-down runs at a time.
 		t.Interval = ItemDB.Items[ItemUpgradeType.Upgrade][UpgradeType.SlowMotion][Upgrades.UpgradeLevels[UpgradeType.SlowMotion]].value;
-		t.Elapsed += delegate(object sender, EventArgs e) { slowFactor = 1.0f; SoundManager.Instance.CrossfadeMusic(MusicID.SlowMotion, MusicID.Ingame, 0.75f); slowDownTimers.Remove(t as Timer); };
+		t.Elapsed += delegate(object sender, EventArgs e) { slowFactor = 1.0f; SoundManager.Instance.CrossfadeMusic(MusicID.SlowMotion, MusicID.Ingame, 0.75f); slowDownTimers.Remove(t); };
 		t.Run();
 		slowDownTimers.Add(t);
 		SoundManager.Instance.CrossfadeMusic(MusicID.Ingame, MusicID.SlowMotion, 0.75f);
@@ -752,8 +750,7 @@ public class DragonHead : MonoBehaviour
 	
 	private int GetElementTotal(Element e)
 	{
-		int num = GetNumEggs(e);
-		return num + GetNumActiveDragons(e);
+		return GetNumEggs(e) + GetNumActiveDragons(e);
 	}
 	
 	private DragonEgg SpawnEgg(Element element)

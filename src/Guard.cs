@@ -258,33 +258,33 @@ public class Guard : MonoBehaviour
 	private void InitSkinnableParts()
 	{
 
-		foreach (GameObject gb in babies)
+		foreach (GameObject baby in babies)
 		{
-			gb.GetComponent<DragonBaby>().Init(DragonDefenderGameData.Instance.ActiveSkins[SkinnablePart.Baby].ToBabySkin());
+			baby.GetComponent<DragonBaby>().Init(DragonDefenderGameData.Instance.ActiveSkins[SkinnablePart.Baby].ToBabySkin());
 		}
 		
 		//swap hammer
 		string resourcePath = "Prefabs/Guard/HammerHeads/Hammer_" + DragonDefenderGameData.Instance.ActiveSkins[SkinnablePart.Hammer].ToString();
 		Debug.Log(resourcePath);
-		GameObject oldHammerhead = Resources.Load(resourcePath) as GameObject;
-		oldHammerhead = (GameObject)GameObject.Instantiate(oldHammerhead);
+		GameObject newHammerhead = Resources.Load(resourcePath) as GameObject;
+		newHammerhead = (GameObject)GameObject.Instantiate(newHammerhead);
 		
 		// The prefab's own position and scale are kept and reapplied as local values under the new
 		// parent.
-		Vector3 position = oldHammerhead.transform.position;
-		Vector3 scale = oldHammerhead.transform.localScale;
+		Vector3 position = newHammerhead.transform.position;
+		Vector3 scale = newHammerhead.transform.localScale;
 		
 		// Takes the old name so Find paths still resolve to the replacement.
-		oldHammerhead.name = this.Hammer.name;
-		oldHammerhead.transform.parent = this.Hammer.transform.parent;
-		oldHammerhead.transform.localPosition = position;
-		oldHammerhead.transform.localScale = scale;
+		newHammerhead.name = this.Hammer.name;
+		newHammerhead.transform.parent = this.Hammer.transform.parent;
+		newHammerhead.transform.localPosition = position;
+		newHammerhead.transform.localScale = scale;
 		
 		//Destroy old hammer
 		GameObject.Destroy(this.Hammer.gameObject);
 		
 		//Assign new hammer
-		hammer = oldHammerhead.GetComponent<XSprite>();
+		hammer = newHammerhead.GetComponent<XSprite>();
 		
 		//swap head
 		resourcePath = "Prefabs/Guard/Heads/" + DragonDefenderGameData.Instance.ActiveSkins[SkinnablePart.Helmet].ToString();
@@ -375,7 +375,7 @@ public class Guard : MonoBehaviour
 					Lifes--;
 					
 					StartSetFace(GuardPhase.Block);
-					SoundManager.Instance.PlayGlobalSound(1, 30);
+					SoundManager.Instance.PlayGlobalSound((int)ScoringSound.ComboDown, 30);
 					SoundManager.Instance.Play(soundHit, 30);
 					hitParticles.Emit();
 

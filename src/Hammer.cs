@@ -43,7 +43,7 @@ public class Hammer : MonoBehaviour
 		{
 			combo = value;		
 			StopCoroutine("ComboRoutine");
-			StartCoroutine("ComboRoutine", comboTimer - Mathf.Max(combo * 0.2f));
+			StartCoroutine("ComboRoutine", comboTimer - combo * 0.2f);
 			OnComboChanged();
 		}
 	}
@@ -91,7 +91,7 @@ public class Hammer : MonoBehaviour
 	{
 		get
 		{
-			return ((float)SuccessfulSwipes / (float)NumSwipes);
+			return ((float)SuccessfulSwipes / NumSwipes);
 		}
 	}
 	

@@ -17,7 +17,7 @@ public class ItemDrop : MonoBehaviour
 	public ParticleSystem trailEmitter;
 	public AudioClip soundDrop;
 	
-	public int getsStored = -1;
+	public int slotIndex = -1;
 	public float animationTime = 4;
 	public iTween.EaseType easeType = iTween.EaseType.easeOutElastic;
 	
@@ -27,15 +27,15 @@ public class ItemDrop : MonoBehaviour
 
 	void Start()
 	{
-		// MotherDrop and ClearScreen never go to a slot; getsStored stays -1 for them and for any
+		// MotherDrop and ClearScreen never go to a slot; slotIndex stays -1 for them and for any
 		// item that finds no free slot or stack room.
 		if (item.type != ItemType.MotherDrop && item.type != ItemType.ClearScreen)
-			getsStored = dragonHead.itemSlotsController.StoreItem(item);
+			slotIndex = dragonHead.itemSlotsController.StoreItem(item);
 			
-		if (getsStored == -1)
+		if (slotIndex == -1)
 			animation.Play();
 		else
-			MoveToSlot(getsStored);
+			MoveToSlot(slotIndex);
 			
 		UpdateUVs();
 		

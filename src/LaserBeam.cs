@@ -39,10 +39,10 @@ public class LaserBeam : MonoBehaviour
 				}
 				else
 				{
-					DragonPart head = hit.collider.GetComponent<DragonPart>();
-					if (head != null && targetElement != head.head.parts[0].element)
+					DragonPart part = hit.collider.GetComponent<DragonPart>();
+					if (part != null && targetElement != part.head.parts[0].element)
 					{
-						targetElement = head.head.parts[0].element;
+						targetElement = part.head.parts[0].element;
 					}
 				}
 				

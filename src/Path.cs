@@ -32,46 +32,46 @@ public class PathFactory : MonoBehaviour
 	public Path GetMotherPath(float dragonSpeed, float time)
 	{
 		Path p = new Path();
-		Vector3 left = new Vector3(0.0f, 0.0f, guardPosition.position.z);
-		float z = Mathf.Abs(left.z - Camera.mainCamera.transform.position.z);
+		Vector3 point = new Vector3(0.0f, 0.0f, guardPosition.position.z);
+		float z = Mathf.Abs(point.z - Camera.mainCamera.transform.position.z);
 		
 		// Random.Range with int arguments returns 0 or 1, which picks the screen side the path
 		// starts on; top takes the opposite side.
-		float rand = Random.Range(0, 2);
-		Vector3 right = Camera.mainCamera.ViewportToWorldPoint(new Vector3(rand, 0.0f, z));
-		rand = rand == 1.0f ? 0 : 1;
-		Vector3 top = Camera.mainCamera.ViewportToWorldPoint(new Vector3(rand, 0.9f, z));
+		float side = Random.Range(0, 2);
+		Vector3 bottom = Camera.mainCamera.ViewportToWorldPoint(new Vector3(side, 0.0f, z));
+		side = side == 1.0f ? 0 : 1;
+		Vector3 top = Camera.mainCamera.ViewportToWorldPoint(new Vector3(side, 0.9f, z));
 		
-		right.y = guardPosition.position.y + 2.0f;
+		bottom.y = guardPosition.position.y + 2.0f;
 		
-		float dist = Mathf.Abs(top.x - right.x);
-		float distPerSecond = dist / dragonSpeed;
+		float dist = Mathf.Abs(top.x - bottom.x);
+		float secondsPerCrossing = dist / dragonSpeed;
 		
 		// This is how many crossings fit in the time; each crossing drops by heightStep. E.g. 20
 		// units wide at speed 2 and 90s gives 9 steps.
-		int heightSteps = (int)(time / distPerSecond);
-		float heightStep = (top.y - right.y) / heightSteps; 
+		int heightSteps = (int)(time / secondsPerCrossing);
+		float heightStep = (top.y - bottom.y) / heightSteps; 
 		
-		left = top;
+		point = top;
 		for(int i = 0; i < heightSteps + 1; i++)
 		{
-			p.positions.Add(left);
+			p.positions.Add(point);
 			// Points alternate between the two sides at each height, which gives the zigzag
 			// descent.
-			left.x = left.x == right.x ? top.x : right.x;
-			p.positions.Add(left);
-			left.y -= heightStep;
+			point.x = point.x == bottom.x ? top.x : bottom.x;
+			p.positions.Add(point);
+			point.y -= heightStep;
 		}
-		p.positions.Add(left);
+		p.positions.Add(point);
 		
-		left = top;
-		left.x = right.x;
-		left.y += heightStep;
+		point = top;
+		point.x = bottom.x;
+		point.y += heightStep;
 		// An extra point above the start gives the spline a lead-in, so the curve begins at the
 		// first real point.
-		p.positions.Insert(0, left);
+		p.positions.Insert(0, point);
 		
-		return PathToBezier(p);
+		return PathToSpline(p);
 	}
 	
 	
@@ -80,13 +80,13 @@ public class PathFactory : MonoBehaviour
 	{
 		Path p = new Path();
 		
-		float var = 0.0f;
+		float yVariation = 0.0f;
 		if(type == EnemyType.Light)
-			var = maxYVariation / 10.0f;
+			yVariation = maxYVariation / 10.0f;
 		if(type == EnemyType.Medium)
-			var = maxYVariation;
+			yVariation = maxYVariation;
 		if(type == EnemyType.Heavy)
-			var = 0;
+			yVariation = 0;
 		
 		float x = -gridWidth;
 		currentY = UnityEngine.Random.value * gridHeight;
@@ -97,7 +97,7 @@ public class PathFactory : MonoBehaviour
 		currentY = Mathf.Clamp(currentY, minHeight, gridHeight);
 		while(x <= gridWidth)
 		{
-			currentY += UnityEngine.Random.Range(-1.0f, 1.0f) * var;
+			currentY += UnityEngine.Random.Range(-1.0f, 1.0f) * yVariation;
 			currentY = Mathf.Clamp(currentY, minHeight, gridHeight);
 			
 			Vector3 point = Vector3.zero;
@@ -109,9 +109,9 @@ public class PathFactory : MonoBehaviour
 			// above its edge.
 			if(type != EnemyType.Light && Vector3.Distance(point, outerCircle.transform.position) < outerCircle.radius)
 			{
-				float ad = Mathf.Abs(point.x - outerCircle.transform.position.x);
-				float np = Mathf.Sqrt(outerCircle.radius * outerCircle.radius - ad * ad);
-				point.y = outerCircle.transform.position.y + np + 2.5f;
+				float dx = Mathf.Abs(point.x - outerCircle.transform.position.x);
+				float dy = Mathf.Sqrt(outerCircle.radius * outerCircle.radius - dx * dx);
+				point.y = outerCircle.transform.position.y + dy + 2.5f;
 			}
 			
 			p.positions.Add(point);
@@ -119,18 +119,18 @@ public class PathFactory : MonoBehaviour
 			x += gridStep;
 		}
 		
-		return PathToBezier(p);
+		return PathToSpline(p);
 	}
 	
-	private Path PathToBezier(Path path)
+	private Path PathToSpline(Path path)
 	{
-		CRSpline bezier = new CRSpline(path.positions.ToArray());
+		CRSpline spline = new CRSpline(path.positions.ToArray());
 		path.positions.Clear();
 		// Sampled every 0.01, which gives about 100 points whatever the length of the control
 		// path.
 		for(float t = 0.0f; t <= 1.0f; t += 0.01f)
 		{
-			path.positions.Add(bezier.Interp(t));
+			path.positions.Add(spline.Interp(t));
 		}
 		return path;
 	}

@@ -23,7 +23,7 @@ public class BackgroundManager : MonoBehaviour {
     /// Filled lazily by ParseSetList, one inner list per line of the asset, and kept for the life
     /// of the component.
     /// </summary>
-    System.Collections.Generic.List<System.Collections.Generic.List<string>> setList;
+    List<List<string>> setList;
 
     /// <summary>
     /// Runs as a coroutine: with selfTest it picks a new set every 5 seconds forever, otherwise it
@@ -41,20 +41,20 @@ public class BackgroundManager : MonoBehaviour {
     }
 
     void ParseSetList () {
-        setList = new System.Collections.Generic.List<System.Collections.Generic.List<string>>();
+        setList = new List<List<string>>();
         
-        System.IO.TextReader tr = new System.IO.StringReader(((TextAsset) Resources.Load(backgroundSetList)).text);
+        System.IO.TextReader reader = new System.IO.StringReader(((TextAsset) Resources.Load(backgroundSetList)).text);
         
         string row;
         
-        while ( (row = tr.ReadLine()) != null) {
-            System.Collections.Generic.List<string> elements;
+        while ( (row = reader.ReadLine()) != null) {
+            List<string> elements;
             
             // Empty fields are dropped, so "a,,b," yields [a, b]; a blank line yields an empty
             // set, which hides every child.
-            string[] colls = row.Split(",".ToCharArray(),System.StringSplitOptions.RemoveEmptyEntries);
+            string[] names = row.Split(",".ToCharArray(),System.StringSplitOptions.RemoveEmptyEntries);
             
-            elements = new System.Collections.Generic.List<string>(colls);
+            elements = new List<string>(names);
             setList.Add(elements);
         }
     }
@@ -64,7 +64,7 @@ public class BackgroundManager : MonoBehaviour {
         // The integer overload excludes the upper bound, so every line can be chosen; the asset
         // must hold at least one line or the indexing below fails.
         int setIndex = Random.Range(0, setList.Count);
-        System.Collections.Generic.List<string> setNames = setList[setIndex];
+        List<string> setNames = setList[setIndex];
         
         // Children not named in the chosen set are switched off, so only one set is visible; names
         // must match exactly, case included.
@@ -117,7 +117,7 @@ public class ShootingController : MonoBehaviour {
     /// Seconds the current press has been held, reset to zero whenever nothing is pressed; it
     /// drives the one-shot Moved event.
     /// </summary>
-    private float time;
+    private float holdTime;
     private float swipeStartTime;
     
     public event System.EventHandler Moved;
@@ -162,7 +162,7 @@ public class ShootingController : MonoBehaviour {
             
             // Moved fires once per press, after more than two seconds of holding; a new press
             // clears the flag and a release resets the timer.
-            if (!moveEventFired && time > 2) {
+            if (!moveEventFired && holdTime > 2) {
                 moveEventFired = true;
                 OnMoved();
             }
@@ -211,9 +211,9 @@ public class ShootingController : MonoBehaviour {
                 shieldPivot.rotation = Quaternion.AngleAxis(angle, -Vector3.forward);
             }
             
-            time += Time.deltaTime;
+            holdTime += Time.deltaTime;
         } else {
-            time = 0;
+            holdTime = 0;
         }
     }
     
@@ -432,16 +432,13 @@ public class Dragon : MonoBehaviour {
         uvCoordinates = new Dictionary<EnemyType, Dictionary<Element, Dictionary<AnimationType, Rect>>>();
         
         foreach (DragonUVCoordinatesRow row in reader.Table) {
-            AnimationType type = row.Animation;
-            
             if (!uvCoordinates.ContainsKey(row.EnemyClass)) {
                 uvCoordinates.Add(row.EnemyClass, new Dictionary<Element, Dictionary<AnimationType, Rect>>());
             }
             if (!uvCoordinates[row.EnemyClass].ContainsKey(row.Element)) {
                 uvCoordinates[row.EnemyClass].Add(row.Element, new Dictionary<AnimationType, Rect>());
             }
-            Rect rect = row.Rect;
-            uvCoordinates[row.EnemyClass][row.Element].Add(type, rect);
+            uvCoordinates[row.EnemyClass][row.Element].Add(row.Animation, row.Rect);
         }
     }
     
@@ -476,16 +473,16 @@ public class Dragon : MonoBehaviour {
         float t = 0, nt = 0;
         Vector3 scale = transform.localScale;
         Vector3 oldScale = scale;
-        Vector3 velocity;
+        Vector3 driftVelocity;
         
-        // This local velocity makes the dragon drift at half the killing shot's speed or, with no
+        // The drift velocity makes the dragon drift at half the killing shot's speed or, with no
         // shot, straight away from the guard at 5 units per second.
         if(shot != null) {
-            velocity = shot.rigidbody.velocity * 0.5f;
+            driftVelocity = shot.rigidbody.velocity * 0.5f;
         } else {
             Vector3 dir = transform.position - Quests.Head.guard.transform.position;
         
-            velocity = dir.normalized * 5;
+            driftVelocity = dir.normalized * 5;
         }
         
         // The scale jumps to 1.25 times normal and then shrinks linearly to zero over one second;
@@ -495,7 +492,7 @@ public class Dragon : MonoBehaviour {
 
         while ((nt = t / duration) < 1) {
             t += Time.deltaTime;
-            transform.Translate(velocity * Time.deltaTime, Space.World);
+            transform.Translate(driftVelocity * Time.deltaTime, Space.World);
             transform.localScale = scale * (1 - nt);
             
             torso.transform.Rotate(Vector3.forward, 900 * Time.deltaTime);
@@ -527,12 +524,12 @@ public class Dragon : MonoBehaviour {
     /// Parses the table on first use; a type, element or animation missing from it throws
     /// KeyNotFoundException.
     /// </summary>
-    public static Rect GetUvCoordinates (EnemyType dragon, Element element, AnimationType animation) {
+    public static Rect GetUvCoordinates (EnemyType type, Element element, AnimationType animation) {
         if(uvCoordinates == null) {
             ParseUvCoordinates();
         }
         
-        return uvCoordinates[dragon][element][animation];
+        return uvCoordinates[type][element][animation];
     }
     
     private void StartTorsoAnimation () {
@@ -540,7 +537,7 @@ public class Dragon : MonoBehaviour {
         // with the rectangle for this type and element.
         if(!torso.gameObject.active) return;
         
-        XAnimation animation = new XAnimation((int)10, (int)3, GetUvCoordinates(values.type, values.element, AnimationType.Torso));
+        XAnimation animation = new XAnimation(10, 3, GetUvCoordinates(values.type, values.element, AnimationType.Torso));
         torso.GetComponent<XAnimationPlayer>().Play(animation);
         torso.GetComponent<XAnimationPlayer>().CurrentFrame = 0;
     }

@@ -33,7 +33,7 @@ public class QuadBez
 		// The curve is previewed as 20 straight segments. The blue line shows the velocity at t.
 		for(int i=1;i<=20;i++) 
 		{
-			float pm = (float)(i)/20f;
+			float pm = i / 20f;
 			Vector3 current = Interp(pm);
 			Gizmos.DrawLine(current, prev);
 			prev = current;

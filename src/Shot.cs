@@ -152,7 +152,7 @@ public class Shot : MonoBehaviour, IShot
 	/// -1 e1 > e2 
 	/// 0 e1 == e2
 	/// </summary>
-	public static int ElementsMatch(Element e1, Element e2)
+	public static int CompareElements(Element e1, Element e2)
 	{
 		// Elements cycle as 0,1,2 modulo 3; e.g. e1=2 gives (2+1)%3=0, so element 0 beats element
 		// 2. Values outside 0..2 never match either rule and yield 0.
