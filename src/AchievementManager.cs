@@ -85,9 +85,9 @@ public static class AchievementManager {
 					}
 				}
 				
-				int maxUpgradeLevels = Enum.GetValues(typeof(UpgradeType)).Length - (Enum.GetValues(typeof(ItemType)).Length - 2);
+				int numUpgradeTypes = Enum.GetValues(typeof(UpgradeType)).Length - (Enum.GetValues(typeof(ItemType)).Length - 2);
 				
-				return (float)count / (float)maxUpgradeLevels;
+				return (float)count / numUpgradeTypes;
                 
             case Achievements.Kill500:
                 return DragonDefenderGameData.Instance.dragonsKilled / 500f;
@@ -159,13 +159,13 @@ public static class AchievementManager {
 			}
 			else if(Application.platform ==  RuntimePlatform.IPhonePlayer)
 			{
-				Social.ReportProgress(ach.ToString(), GetProgress(ach)*100, ReportScoreCallback);
+				Social.ReportProgress(ach.ToString(), GetProgress(ach)*100, ReportProgressCallback);
 			}
 		}
     
 	}
     
-	private static void ReportScoreCallback(bool success)
+	private static void ReportProgressCallback(bool success)
 	{
 	}
     

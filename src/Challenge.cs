@@ -24,7 +24,7 @@ public abstract class Challenge : AQuest {
 	}
 	
 	public static DictKey ElementToDictKey(Element e) {
-		return (DictKey)(int)Enum.Parse(typeof(DictKey), "Element"+e.ToString());
+		return (DictKey)Enum.Parse(typeof(DictKey), "Element"+e.ToString());
 	}
 	
 	public float TimeLeft {

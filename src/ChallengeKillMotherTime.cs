@@ -27,13 +27,13 @@ public class ChallengeKillMotherTime : Challenge {
 	
 	protected override void Init() {
 		this.type = ChallengeType.KillMotherTime;
-		DragonHead hd = Quests.Head;
-		int numP = 0;
-		if(hd!=null&&hd.parts!=null)
-			numP = hd.parts.Count;
+		DragonHead head = Quests.Head;
+		int numParts = 0;
+		if(head!=null&&head.parts!=null)
+			numParts = head.parts.Count;
 		// Time is parts times max(1, 5-level): 6 parts at level 1 give 24 s; zero parts fall back
 		// to 5 s.
-		time = numP * Mathf.Max(1, (5-level));
+		time = numParts * Mathf.Max(1, (5-level));
 		if(time==0)time=5;
 		name = GameDictionary.GetKey(DictKey.KillMotherTimeCompleted).Replace("<time>",time.ToString("0"));
 		description = GameDictionary.GetKey(DictKey.KillMotherTimeChallenge);

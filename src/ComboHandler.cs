@@ -10,48 +10,48 @@ public class ComboHandler
 	{
 		// Finds the longest run of same-element bolts in list order; on equal lengths the first
 		// run wins. E.g. Fire,Fire,Ice,Ice,Ice gives Ice with 3.
-		List<IShot> shotsInner = new List<IShot>();
+		List<IShot> runShots = new List<IShot>();
 		
 		Combination combo = null;
 		Element element = Element.Standard;
 		// The count starts at 1 because the first bolt of a run is taken in the branch above
 		// without incrementing.
-		int numberOfCombinations = 1;
+		int runLength = 1;
 		
 		for (int i = 0; i < shots.Count; i++)
 		{
 			if (element == Element.Standard)
 			{
 				// A Standard bolt starts no run, so the run starts over with this bolt.
-				shotsInner.Clear();
+				runShots.Clear();
 				element = shots[i].Element;
-				shotsInner.Add(shots[i]);
+				runShots.Add(shots[i]);
 			}
 			else if (shots[i].Element == element)
 			{
-				numberOfCombinations++;
-				shotsInner.Add(shots[i]);
+				runLength++;
+				runShots.Add(shots[i]);
 			}
 			else if (shots[i].Element != element)
 			{
-				if (combo == null || combo.number < numberOfCombinations)
+				if (combo == null || combo.number < runLength)
 				{
-					combo = new Combination(element, numberOfCombinations, shotsInner);
+					combo = new Combination(element, runLength, runShots);
 				}
 				
-				shotsInner = new List<IShot>();
+				runShots = new List<IShot>();
 				
 				element = shots[i].Element;
-				numberOfCombinations = 1;
-				shotsInner.Add(shots[i]);
+				runLength = 1;
+				runShots.Add(shots[i]);
 			}
 		}
 		
 		// The final run is compared here because the loop only records a run when a different
 		// element follows it. An empty list gives Standard with 1.
-		if (combo == null || combo.number < numberOfCombinations)
+		if (combo == null || combo.number < runLength)
 		{
-			combo = new Combination(element, numberOfCombinations, shotsInner);
+			combo = new Combination(element, runLength, runShots);
 		}
 
 		return combo;

@@ -38,7 +38,7 @@ public class Item
 			Upgrades.ActivateLaserShot();
 			break;
 		case ItemType.ClearScreen:
-			SoundManager.Instance.PlayGlobalSound(7);
+			SoundManager.Instance.PlayGlobalSound((int)ScoringSound.ClearScreen);
 			Upgrades.ActivateClearScreen(head, element);
 			break;
 		case ItemType.MotherDrop:

@@ -65,9 +65,7 @@ public static class Quests {
 
 	static Quest GetRandomQuest ()
 	{
-		QuestType type = QuestType.MotherLevel;
-		
-		return GetQuest(type);
+		return GetQuest(QuestType.MotherLevel);
 	}
 	
 	/// <summary>
@@ -152,20 +150,16 @@ public static class Quests {
 	public static void NewChallenge() {
 		challenge = GetRandomChallenge();
 		// The argument values are passed through to the sound manager as given.
-		SoundManager.Instance.PlayGlobalSound(6,25);
+		SoundManager.Instance.PlayGlobalSound((int)ScoringSound.NewChallenge,25);
 	}
 	
 	/// <summary>
 	/// Adds three quests on every call without clearing earlier ones.
 	/// </summary>
 	public static void NewQuests() {
-		Quest q1 = GetQuest(QuestType.ComboLevel);
-		Quest q2 = GetQuest(QuestType.KillDragonsNum);
-		Quest q3 = GetQuest(QuestType.MotherLevel);
-		
-		questList.Add(q1);
-		questList.Add(q2);
-		questList.Add(q3);
+		questList.Add(GetQuest(QuestType.ComboLevel));
+		questList.Add(GetQuest(QuestType.KillDragonsNum));
+		questList.Add(GetQuest(QuestType.MotherLevel));
 	}
 	
 	static Quest GetQuest(QuestType type) {
@@ -194,9 +188,9 @@ public static class Quests {
 		Quests.challenge = null;
 		timer = Timer.Create();
 		timer.Interval = UnityEngine.Random.Range(challengeInterval.x, challengeInterval.y);
-		timer.Elapsed += (EventHandler)((a,b) => {
+		timer.Elapsed += (a,b) => {
 			NewChallenge();
-		});
+		};
 		timer.Run();
 	}
 	
@@ -241,9 +235,9 @@ public static class Quests {
 				if(challenge == null) {
 					timer = Timer.Create();
 					timer.Interval = UnityEngine.Random.Range(challengeInterval.x, challengeInterval.y);
-					timer.Elapsed += (EventHandler)((a, b) => {
+					timer.Elapsed += (a, b) => {
 						NewChallenge();
-					});
+					};
 					timer.Run();
 				}
 			}

@@ -153,10 +153,10 @@ public class Scoring
     {
         get
         {
-            float multiplicator = ItemDB.Items[ItemUpgradeType.Upgrade][UpgradeType.FasterMulti][Upgrades.UpgradeLevels[UpgradeType.FasterMulti]].value;
+            float reduction = ItemDB.Items[ItemUpgradeType.Upgrade][UpgradeType.FasterMulti][Upgrades.UpgradeLevels[UpgradeType.FasterMulti]].value;
             int comboValue = comboPointsForFirstLevel + (comboLevel - 1) * comboPointsPerLevel;
-            multiplicator *= comboValue;
-            return Mathf.Max(1, comboValue - (int)multiplicator);
+            reduction *= comboValue;
+            return Mathf.Max(1, comboValue - (int)reduction);
         }  
     }
 
@@ -203,11 +203,11 @@ public class Scoring
                 {
                     // Two caps apply here: the preference limit and three times the head level.
                     if (comboLevel < Preferences.Prefs.maxCombo
-                        && comboLevel < Quests.Head.level * 3)
+                        && comboLevel < MaxComboLevel)
                     {
                         comboPoints = 0;
                         ComboLevel++;
-                        SoundManager.Instance.PlayGlobalSound(0, 30);
+                        SoundManager.Instance.PlayGlobalSound((int)ScoringSound.ComboUp, 30);
                         AchievementManager.CheckForNewAchievement(Achievements.Multi50);
                     }
                     else
@@ -233,7 +233,7 @@ public class Scoring
                 {
                     ComboLevel = 1;
                     misses = 0;
-                    SoundManager.Instance.PlayGlobalSound(1, 30);
+                    SoundManager.Instance.PlayGlobalSound((int)ScoringSound.ComboDown, 30);
                     Quests.Update(new QuestUpdateInfo(this, null, null, null, null, null));
                 }
                 else if (comboPoints == 0 && misses == 0)
@@ -321,7 +321,7 @@ public class Scoring
         {
             Challenge challenge = e.quest as Challenge;
             score += challenge.Points;
-            SoundManager.Instance.PlayGlobalSound(5, 25);
+            SoundManager.Instance.PlayGlobalSound((int)ScoringSound.ChallengeCompleted, 25);
         }
     }
 
@@ -372,8 +372,8 @@ public class Scoring
                     lastScore += Preferences.Prefs.sharpshooterPoints;
                     messenger.DisplayMessage(e.dragon.transform.position, "Sharpshooter", Preferences.Prefs.killMessageDuration, false);
                     sharpshooterTimer.FireElapsedEvent();
-                    DragonDefenderGameData.Instance.usedSpecialSkills[3] = true;
-                    SoundManager.Instance.PlayRandomGlobalSound(2, 3, 30);
+                    DragonDefenderGameData.Instance.usedSpecialSkills[(int)SpecialKill.SharpShooter] = true;
+                    SoundManager.Instance.PlayRandomGlobalSound((int)ScoringSound.Multikill, 3, 30);
                 }          
                 // collector
                 if (e.dragon.values.element == lastElement || colorsInARow == 0)
@@ -397,8 +397,8 @@ public class Scoring
                         lastScore += Preferences.Prefs.collectorPoints; 
                         messenger.DisplayMessage(e.dragon.transform.position, "Collector", Preferences.Prefs.killMessageDuration, false);
                         collectorTimer.FireElapsedEvent();
-                        DragonDefenderGameData.Instance.usedSpecialSkills[1] = true;
-                        SoundManager.Instance.PlayRandomGlobalSound(2, 3, 30);
+                        DragonDefenderGameData.Instance.usedSpecialSkills[(int)SpecialKill.Collector] = true;
+                        SoundManager.Instance.PlayRandomGlobalSound((int)ScoringSound.Multikill, 3, 30);
                     }
                 }
                 else
@@ -420,8 +420,8 @@ public class Scoring
                         lastScore += Preferences.Prefs.multikillPoints;
                         messenger.DisplayMessage(e.dragon.transform.position, "Multikill", Preferences.Prefs.killMessageDuration, false);
                         lastElements.Clear();
-                        DragonDefenderGameData.Instance.usedSpecialSkills[0] = true;
-                        SoundManager.Instance.PlayRandomGlobalSound(2, 3, 30);
+                        DragonDefenderGameData.Instance.usedSpecialSkills[(int)SpecialKill.MultiKill] = true;
+                        SoundManager.Instance.PlayRandomGlobalSound((int)ScoringSound.Multikill, 3, 30);
                     }
                 }
                 else
@@ -453,8 +453,8 @@ public class Scoring
                     lastScore += Preferences.Prefs.eradicatorPoints;
                     messenger.DisplayMessage(e.egg.transform.position, "Eradicator", Preferences.Prefs.killMessageDuration, false);
                     eradicatorTimer.FireElapsedEvent();
-                    DragonDefenderGameData.Instance.usedSpecialSkills[2] = true;
-                    SoundManager.Instance.PlayRandomGlobalSound(2, 3, 30);
+                    DragonDefenderGameData.Instance.usedSpecialSkills[(int)SpecialKill.Eradicator] = true;
+                    SoundManager.Instance.PlayRandomGlobalSound((int)ScoringSound.Multikill, 3, 30);
                 }
             }
             // mother killed
@@ -480,8 +480,8 @@ public class Scoring
                     lastScore += Preferences.Prefs.bosshunterPoints;
                     messenger.DisplayMessage(e.part.transform.position, "Bosshunter", Preferences.Prefs.killMessageDuration, false);
                     bosshunterTimer.FireElapsedEvent();
-                    DragonDefenderGameData.Instance.usedSpecialSkills[4] = true;
-                    SoundManager.Instance.PlayRandomGlobalSound(2, 3, 30);
+                    DragonDefenderGameData.Instance.usedSpecialSkills[(int)SpecialKill.BossHunter] = true;
+                    SoundManager.Instance.PlayRandomGlobalSound((int)ScoringSound.Multikill, 3, 30);
                 }    
                 
                 // The last remaining part means the mother is destroyed. That pays the kill score

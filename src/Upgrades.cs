@@ -145,14 +145,14 @@ public static class Upgrades
 	public static ItemType GetRandomItem()
 	{
         float rand = UnityEngine.Random.value;
-        float local = 0;
+        float cumulativeChance = 0;
         for(int i =0; i<DropChanceLevels.Count; i++)
         {
             if(i != (int)ItemType.MotherDrop)       //mother bonus is a special
             {
-                local += GetDropChance((ItemType)i);
+                cumulativeChance += GetDropChance((ItemType)i);
             }
-            if(rand < local)
+            if(rand < cumulativeChance)
             {
                 return (ItemType)i;
             }
@@ -169,14 +169,14 @@ public static class Upgrades
 		}
 		
 		float rand = UnityEngine.Random.Range(0f, TotalDropChance);
-        float local = 0;
+        float cumulativeChance = 0;
         for(int i =0; i<DropChanceLevels.Count; i++)
         {
             if(i != (int)ItemType.MotherDrop)       //mother bonus is a special
             {
-                local += GetDropChance((ItemType)i);
+                cumulativeChance += GetDropChance((ItemType)i);
             }
-            if(rand < local)
+            if(rand < cumulativeChance)
             {
                 return (ItemType)i;
             }
