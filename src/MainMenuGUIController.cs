@@ -49,8 +49,6 @@ public class MainMenuGUIController : AXMenuActionListener {
     XMenuLabel loadingLabel;
     XMenuLabel costLabel;
 
-    static Dictionary<string,int> bi;
-
     TapjoyWrapper tapjoy;
 
     // Found on activation, since StartMenu may ask for the featured ad before Start runs.
@@ -86,8 +84,8 @@ public class MainMenuGUIController : AXMenuActionListener {
         }
     }
 
-    void OnApplicationPause(bool state){
-        if(!state){
+    void OnApplicationPause(bool isPaused){
+        if(!isPaused){
             if(tapjoy!=null){
                 tapjoy.UpdateTapjoyPoints();
             }
@@ -186,20 +184,20 @@ public class MainMenuGUIController : AXMenuActionListener {
                 itemDescriptionLabel.Text = i.Text;
                 buyButton.action = "ButtonBuyNow";
                 
-                string key = string.Empty;
+                string buttonText = string.Empty;
                 if(DragonDefenderGameData.Instance.ActiveSkins[i.bodypart]==i.style){
-                    key = GameDictionary.GetKey(DictKey.Equipped);
+                    buttonText = GameDictionary.GetKey(DictKey.Equipped);
                     buyButton.transform.Find("Costs").GetComponent<XMenuLabel>().Text = "0";
                     buyButton.action = string.Empty;
                 }else if(DragonDefenderGameData.Instance.AvailableSkins[i.bodypart].Contains(i.style)){
-                    key = GameDictionary.GetKey(DictKey.Equip);
+                    buttonText = GameDictionary.GetKey(DictKey.Equip);
                     buyButton.transform.Find("Costs").GetComponent<XMenuLabel>().Text = "0";
                     buyButton.action = "Equip";
                 }else{
-                    key = GameDictionary.GetKey(DictKey.Buy);
+                    buttonText = GameDictionary.GetKey(DictKey.Buy);
                     buyButton.transform.Find("Costs").GetComponent<XMenuLabel>().Text = i.costs.ToString("0.#");
                 }
-                buyButton.Text=key;
+                buyButton.Text=buttonText;
                 buyLockedButton.gameObject.SetActiveRecursively(false);
             }else{
                 // ItemDB entries are keyed by level; index currentLevel-1 is the owned level,

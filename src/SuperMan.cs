@@ -7,7 +7,7 @@ public class SuperMan : MonoBehaviour
 	/// <summary>
 	/// Mesh batches, keyed first by material instance ID and then by depth bucket.
 	/// </summary>
-	private Dictionary<int, Dictionary<int, XMan>> materials;
+	private Dictionary<int, Dictionary<int, XMan>> batches;
 
 	public float depthSteps = 0.01f;
 	public int staticSteps = 4;
@@ -34,7 +34,7 @@ public class SuperMan : MonoBehaviour
 				GameObject mgrObj = GameObject.Find("SuperMan");
 				if(mgrObj != null && mgrObj.GetComponent<SuperMan>() != null)
 				{
-					instance = GameObject.Find("SuperMan").GetComponent<SuperMan>();
+					instance = mgrObj.GetComponent<SuperMan>();
 				}
 				else
 				{
@@ -67,7 +67,7 @@ public class SuperMan : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		materials = new Dictionary<int, Dictionary<int, XMan>>();
+		batches = new Dictionary<int, Dictionary<int, XMan>>();
 		XMan[] oldXMans = gameObject.GetComponentsInChildren<XMan>();
 		foreach(XMan xm in oldXMans)
 		{
@@ -97,7 +97,7 @@ public class SuperMan : MonoBehaviour
 		// if this sprite's material is NOT in the collection
 		// or if its material is in the collection but the depth of this sprite does not have an xman:
 		// create a new XMan
-		if(!materials.ContainsKey(sprite.MatId) || !materials[sprite.MatId].ContainsKey(sprite.depth))
+		if(!batches.ContainsKey(sprite.MatId) || !batches[sprite.MatId].ContainsKey(sprite.depth))
 		{
 			GameObject instanceObj = Instantiate(Resources.Load("Prefabs/XMan/XMan")) as GameObject;
 			instanceObj.name = "XMan - " + sprite.CurrentMaterial.name + " - " + sprite.depth;
@@ -119,39 +119,39 @@ public class SuperMan : MonoBehaviour
 			xMan.isStatic = sprite.isStatic;
 			xMan.isAnimated = sprite.isAnimated;
 
-			if(!materials.ContainsKey(xMan.matId))
+			if(!batches.ContainsKey(xMan.matId))
 			{
-				materials.Add(xMan.matId, new Dictionary<int, XMan>());
+				batches.Add(xMan.matId, new Dictionary<int, XMan>());
 			}
 
-			if(!materials[xMan.matId].ContainsKey(xMan.Depth))
+			if(!batches[xMan.matId].ContainsKey(xMan.Depth))
 			{
-				materials[xMan.matId].Add(xMan.Depth, xMan);
+				batches[xMan.matId].Add(xMan.Depth, xMan);
 			}
 
 		}
 
-		materials[sprite.MatId][sprite.depth].RegisterSprite(sprite);
+		batches[sprite.MatId][sprite.depth].RegisterSprite(sprite);
 
 	}
 
 	public void RemoveSprite(XSprite sprite)
 	{
-		if(materials.ContainsKey(sprite.MatId) && materials[sprite.MatId].ContainsKey(sprite.depth) && materials[sprite.MatId][sprite.depth] != null)
+		if(batches.ContainsKey(sprite.MatId) && batches[sprite.MatId].ContainsKey(sprite.depth) && batches[sprite.MatId][sprite.depth] != null)
 		{
-			materials[sprite.MatId][sprite.depth].RemoveSprite(sprite);
+			batches[sprite.MatId][sprite.depth].RemoveSprite(sprite);
 		}
 	}
 
 	public void RemoveXMan(int matId, int depth)
 	{
-		if(materials.ContainsKey(matId))
+		if(batches.ContainsKey(matId))
 		{
-			materials[matId].Remove(depth);
+			batches[matId].Remove(depth);
 			// Empty material entries are removed, so a later registration recreates them.
-			if(materials[matId].Count == 0)
+			if(batches[matId].Count == 0)
 			{
-				materials.Remove(matId);
+				batches.Remove(matId);
 			}
 		}
 	}

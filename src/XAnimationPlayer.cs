@@ -7,7 +7,7 @@ public class XAnimationPlayer : MonoBehaviour
 	private int currentFrame;
 	public Rect FirstFrame
 	{
-		get{ return animation.firstFrame; }
+		get{ return currentAnimation.firstFrame; }
 	}
 	
 	public int CurrentFrame
@@ -26,7 +26,7 @@ public class XAnimationPlayer : MonoBehaviour
 		get{ return isPlaying; }		
 	}
 	
-	private XAnimation animation;
+	private XAnimation currentAnimation;
 	private XSprite sprite;
 	private Rect currentRect;
 
@@ -42,7 +42,7 @@ public class XAnimationPlayer : MonoBehaviour
 			Stop();
 		}
 		
-		this.animation = animation;
+		currentAnimation = animation;
 		Play();
 	}
 	
@@ -65,12 +65,12 @@ public class XAnimationPlayer : MonoBehaviour
 	IEnumerator PlayRoutine()
 	{
 		// fps must be nonzero. numFrames must be too, since frames wrap modulo it.
-		float interval = 1f/animation.fps;
+		float interval = 1f/currentAnimation.fps;
 		while(true)
 		{
-			if(animation.randomFrameLength)
+			if(currentAnimation.randomFrameLength)
 			{
-				yield return new WaitForSeconds(Random.Range(animation.frameLengthMinMax.x, animation.frameLengthMinMax.y));
+				yield return new WaitForSeconds(Random.Range(currentAnimation.frameLengthMinMax.x, currentAnimation.frameLengthMinMax.y));
 			}
 			else
 			{
@@ -78,7 +78,7 @@ public class XAnimationPlayer : MonoBehaviour
 			}
 			
 			currentFrame++;
-			currentFrame %= animation.numFrames;
+			currentFrame %= currentAnimation.numFrames;
 			SetToFrame(currentFrame);
 		}
 	}
@@ -86,12 +86,12 @@ public class XAnimationPlayer : MonoBehaviour
 	private void SetToFrame(int frame)
 	{
         // Before any animation is played there is no frame to show.
-        if(animation.numFrames == 0)
+        if(currentAnimation.numFrames == 0)
             return;
-        frame %= animation.numFrames;
-        currentRect = animation.firstFrame;
+        frame %= currentAnimation.numFrames;
+        currentRect = currentAnimation.firstFrame;
         // Frames sit in one row to the right of the first frame, each with the same width.
-        currentRect.x += frame * animation.firstFrame.width;
+        currentRect.x += frame * currentAnimation.firstFrame.width;
         currentRect.width -= .001f;
 
 		if(sprite == null)

@@ -101,17 +101,17 @@ public class XMenuController : MonoBehaviour
 	{
 		// Only active objects are found, so this relies on exactly one SubMenu being active; any
 		// extra ones are switched off.
-		Object[] subMenus = GameObject.FindGameObjectsWithTag("SubMenu");
+		GameObject[] subMenus = GameObject.FindGameObjectsWithTag("SubMenu");
 		if (subMenus.Length > 0)
 		{
-			currentMenu = subMenus[0] as GameObject;
+			currentMenu = subMenus[0];
 		}
 		if (subMenus.Length > 1)
 		{
 			Debug.LogWarning("There are more than 1 active SubMenus!");
 			for (int i=1; i<subMenus.Length; i++)
 			{
-				(subMenus[i] as GameObject).SetActiveRecursively(false);
+				subMenus[i].SetActiveRecursively(false);
 			}
 		}
 		else if (subMenus.Length == 0)

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class XmenuProgressBar : MonoBehaviour
+public class XMenuProgressBar : MonoBehaviour
 {
     XSprite bar;
     XMenuLabel label;

@@ -21,13 +21,13 @@ public class XMenuSwipeContainer : MonoBehaviour {
 	}
 	void OnActiveElementChanged()
 	{
-		EventHandler ac = this.activeElementChanged;
-		if (ac != null)
+		EventHandler handler = this.activeElementChanged;
+		if (handler != null)
 		{
 			// The change sound plays only when at least one handler is subscribed.
 			if (XMenuController.isSoundOn)
 				audio.Play();
-			ac(this, null);
+			handler(this, null);
 		}
 	}
 		
@@ -38,19 +38,19 @@ public class XMenuSwipeContainer : MonoBehaviour {
 	float swipePosition;
 	int containerWidth;	
 	
-	int activeSwipeElement;
+	int activeElementIndex;
 	public XMenuSwipeElement ActiveElement
 	{
 		get
 		{
-			return swipeElements[activeSwipeElement];
+			return swipeElements[activeElementIndex];
 		}
 	}
 	public int ActiveElementIndex
 	{
 		get
 		{
-			return activeSwipeElement;
+			return activeElementIndex;
 		}
 		set
 		{
@@ -105,7 +105,7 @@ public class XMenuSwipeContainer : MonoBehaviour {
 			
 			Ray r = controller.guiCamera.ScreenPointToRay(touch.position);
 			
-			RaycastHit hit = new RaycastHit();
+			RaycastHit hit;
 			// A touch that leaves the container collider ends an ongoing swipe and so starts the
 			// inertia glide.
 			if (!collider.Raycast(r, out hit, 1000))
@@ -141,7 +141,7 @@ public class XMenuSwipeContainer : MonoBehaviour {
 	void UpdateIndex()
 	{
 		int index = Mathf.RoundToInt(NormalizedIndex);
-		if (activeSwipeElement != index)
+		if (activeElementIndex != index)
 		{
 			SetActiveSwipeElement(index);
 		}
@@ -157,7 +157,7 @@ public class XMenuSwipeContainer : MonoBehaviour {
 			
 			// Scale falls linearly with distance from the element's snap point and is multiplied
 			// by maxScale, e.g. 1.3 centred and 0.65 half a width away, then floored at 1.
-			float scale = 1f - (distance / (float)element.width);
+			float scale = 1f - (distance / element.width);
 			scale *= maxScale;
 			scale = Mathf.Max(1, scale);
 			
@@ -264,19 +264,19 @@ public class XMenuSwipeContainer : MonoBehaviour {
 		swipePosition = pos;
 	}
 	
-	void SetActiveSwipeElement(int element)
+	void SetActiveSwipeElement(int index)
 	{
-		bool newActiveElement = false;
-		if (activeSwipeElement != element)
+		bool indexChanged = false;
+		if (activeElementIndex != index)
 		{
-			newActiveElement = true;
+			indexChanged = true;
 		}
 		
 		for (int i=0; i<swipeElements.Count; i++)
 		{
-			if (i == element)
+			if (i == index)
 			{
-				activeSwipeElement = i;
+				activeElementIndex = i;
 				swipeElements[i].isActiveElement = true;
 			}
 			else
@@ -285,7 +285,7 @@ public class XMenuSwipeContainer : MonoBehaviour {
 			}
 		}
 		
-		if (newActiveElement)
+		if (indexChanged)
 		{	
 			OnActiveElementChanged();
 		}

@@ -24,7 +24,7 @@ public class XMenuSwitchableTexture : MonoBehaviour
 		Sprite.SubMesh = matIndex;
 	}
 	
-	public void SwitchUVS(Rect uvs)
+	public void SwitchUVs(Rect uvs)
 	{
 		Sprite.uvMin = new Vector2(uvs.xMin, uvs.yMin);
 		Sprite.uvMax = new Vector2(uvs.xMax, uvs.yMax);

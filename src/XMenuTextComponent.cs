@@ -98,8 +98,7 @@ public class XMenuTextComponent : MonoBehaviour
             if (hasText && unwrappedText != value)
             {
                 unwrappedText = value;
-                string wrappedText = WrapText(unwrappedText);
-                text.text = wrappedText;
+                text.text = WrapText(unwrappedText);
             }
 
             // Runs even when the text is unchanged, so a newly found or created shadow catches up.
@@ -277,42 +276,42 @@ public class XMenuTextComponent : MonoBehaviour
     string WrapText(string input)
     {
         string output;
-        int startIndex, endIndex;
+        int spaceIndex, lineStart;
         if (charsPerLine == 0)
             return input;
         output = string.Empty;
         // The trailing space ensures the last word is followed by a break candidate; the final
         // character is removed on return.
         input += " ";
-        startIndex = endIndex = 0;
-        int ei = 0;
-        while (startIndex != -1)
+        spaceIndex = lineStart = 0;
+        int lineEnd = 0;
+        while (spaceIndex != -1)
         {
-            while ((startIndex = input.IndexOf(" ", ei)) <= charsPerLine + endIndex && startIndex != -1)
+            while ((spaceIndex = input.IndexOf(" ", lineEnd)) <= charsPerLine + lineStart && spaceIndex != -1)
             {
-                ei = startIndex + 1;
+                lineEnd = spaceIndex + 1;
             }
 
-            int subLength = ei - endIndex;
-            if (startIndex != -1)
+            int subLength = lineEnd - lineStart;
+            if (spaceIndex != -1)
             {
                 // No space fits, so the word is cut hard at charsPerLine characters.
                 if (subLength == 0)
                 {
                     subLength = charsPerLine;
-                    ei = endIndex + charsPerLine;
+                    lineEnd = lineStart + charsPerLine;
                 }
-                output += input.Substring(endIndex, subLength) + "\n";
+                output += input.Substring(lineStart, subLength) + "\n";
             }
             else
             {
-                output += input.Substring(endIndex);
+                output += input.Substring(lineStart);
             }
-            endIndex = ei;
+            lineStart = lineEnd;
         }
-        if (ei < input.Length)
+        if (lineEnd < input.Length)
         {
-            output += input.Substring(ei, input.Length - ei);
+            output += input.Substring(lineEnd, input.Length - lineEnd);
         }
 
         return output.Remove(output.Length - 1);

@@ -268,7 +268,7 @@ public class ProgressTests
 				rotating.transform.position = Vector3.right;
 				Rotation rotation = rotating.AddComponent<Rotation>();
 				rotation.pivot = make("pivot").transform;
-				rotation.angle = 30f;
+				rotation.angularSpeed = 30f;
 				SphereCollider circle = make("circle").AddComponent<SphereCollider>();
 				circle.radius = 2f;
 				GameObject cylinder = make("cylinder");
@@ -341,7 +341,7 @@ public class ProgressTests
 				make("Text").transform.parent = label.transform;
 				TextMesh labelText = label.transform.Find("Text").gameObject.AddComponent<TextMesh>();
 				label.AddComponent<XMenuLabel>();
-				XmenuProgressBar progress = bar.AddComponent<XmenuProgressBar>();
+				XMenuProgressBar progress = bar.AddComponent<XMenuProgressBar>();
 
 				make("doomed").AddComponent<TimedDestruction>().Destroy(0.05f);
 				made.Add(make("GameObjectPool").AddComponent<GameObjectPool.GameObjectPool>().gameObject);
@@ -411,15 +411,15 @@ public class ProgressTests
 				activator.active = true;
 				Assert.IsFalse(switched.active, "ActivateOnEnable");
 				switchable.SwitchMaterial(1);
-				switchable.SwitchUVS(new Rect(0.25f, 0.5f, 0.25f, 0.5f));
+				switchable.SwitchUVs(new Rect(0.25f, 0.5f, 0.25f, 0.5f));
 				Assert.AreEqual(new Vector2(0.25f, 0.5f), switchable.Sprite.uvMin, "XMenuSwitchableTexture");
 				Assert.AreEqual(new Vector2(0.5f, 1f), switchable.Sprite.uvMax, "XMenuSwitchableTexture");
 				Host.Step();
 				Assert.AreSame(lit, switchable.Sprite.xMan.renderer.material, "XMenuSwitchableTexture");
 				progress.Progress = 0.5f;
 				progress.Text = "half";
-				Assert.AreEqual(0.5f, graphic.transform.localScale.x, "XmenuProgressBar");
-				Assert.AreEqual("half", labelText.text, "XmenuProgressBar");
+				Assert.AreEqual(0.5f, graphic.transform.localScale.x, "XMenuProgressBar");
+				Assert.AreEqual("half", labelText.text, "XMenuProgressBar");
 
 				Assert.IsTrue(made.Find(go => go.name == "doomed") == null, "TimedDestruction");
 				Assert.IsFalse(burst.active, "AutoDestructParticleSystem");

@@ -204,7 +204,7 @@ public static partial class SceneBuilder
 	}
 
 	/// <summary>
-	/// A child named Text with a TextMesh, and one named Shadow when asked for.
+	/// A child of that name with a TextMesh.
 	/// </summary>
 	static TextMesh TextChild(Transform parent, string name)
 	{
