@@ -44,8 +44,8 @@ public class CsvReader<T> where T : new()
     {
         table = new List<T>();
         
-        StringReader str = new StringReader(text);
-        string line = str.ReadLine();
+        StringReader reader = new StringReader(text);
+        string line = reader.ReadLine();
         
         //read header
         string[] header = line.Split(separator.ToCharArray());
@@ -55,11 +55,11 @@ public class CsvReader<T> where T : new()
         
         int lineCount = 1;
         
-        while((line = str.ReadLine()) != null)
+        while((line = reader.ReadLine()) != null)
         {
             string[] values = line.Split(separator.ToCharArray());
             
-            T item = default(T) == null ? new T() : default(T);
+            T item = new T();
             
             for(int i = 0; i<fields.Length; i++)
             {             

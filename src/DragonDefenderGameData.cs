@@ -140,12 +140,12 @@ public class DragonDefenderGameData : GameData
   public bool NeedsFeaturedAd
   {
     get {
-      TimeSpan ts = new TimeSpan((DateTime.Now - lastFeaturedAdTime).Ticks);
+      TimeSpan ts = DateTime.Now - lastFeaturedAdTime;
 
       // This value is TotalMinutes, so the threshold below is 30 minutes.
-      double seconds = ts.TotalMinutes;
-      Debug.Log("time since last ad: " + seconds);
-      return seconds >= 30;
+      double minutes = ts.TotalMinutes;
+      Debug.Log("time since last ad: " + minutes);
+      return minutes >= 30;
     }
   }
 

@@ -21,8 +21,8 @@ public static class GameDataSerializer {
   /// always gives the same bytes, so key and iv must match between save and load.
   /// </summary>
   static byte[] GetKey(int length) {
-    Rfc2898DeriveBytes rgb = new Rfc2898DeriveBytes(key, Encoding.ASCII.GetBytes("aegp[herg[ae=]e9j"), 10);
-    return rgb.GetBytes(length);
+    Rfc2898DeriveBytes keyDerivation = new Rfc2898DeriveBytes(key, Encoding.ASCII.GetBytes("aegp[herg[ae=]e9j"), 10);
+    return keyDerivation.GetBytes(length);
   }
   
 
@@ -31,11 +31,11 @@ public static class GameDataSerializer {
   /// ends early or is corrupt. format and isEncrypted must match how the file was written.
   /// </summary>
   public static T Load<T>(string saveFile) where T : new() {
-    T save = (default(T) != null)?default(T):Activator.CreateInstance<T>();
+    T save = new T();
     
     if (!File.Exists(saveFile)) {
       Debug.LogWarning("save file not found. creating new one...");
-      save = (default(T) != null)?default(T):Activator.CreateInstance<T>();
+      save = new T();
       return save;
     }
     
@@ -58,7 +58,7 @@ public static class GameDataSerializer {
         save = (T)xmlSerializer.Deserialize(XmlReader.Create(stream, settings));
         stream.Close();
       } catch (Exception) {
-        save = (default(T) != null)?default(T):Activator.CreateInstance<T>();
+        save = new T();
         if (stream != null) stream.Close();
         Debug.LogWarning("Exception during XMLDeserializing. Creating new data object!");
       }
@@ -72,7 +72,7 @@ public static class GameDataSerializer {
         stream.Close();
       } catch (Exception) { // a stream that ends early or is corrupt: close it and start fresh data
         stream.Close();
-        return (default(T) != null)?default(T):Activator.CreateInstance<T>();
+        return new T();
       }
     }
     
@@ -81,19 +81,19 @@ public static class GameDataSerializer {
 
 
   static System.Security.Cryptography.ICryptoTransform GetEncryptor() {
-    var key = new RijndaelManaged();
-    key.IV = GetKey(key.BlockSize / 8);
-    key.Key = GetKey(key.KeySize / 8);
+    var cipher = new RijndaelManaged();
+    cipher.IV = GetKey(cipher.BlockSize / 8);
+    cipher.Key = GetKey(cipher.KeySize / 8);
     
-    return key.CreateEncryptor();
+    return cipher.CreateEncryptor();
   }
   
   static System.Security.Cryptography.ICryptoTransform GetDecryptor() {
-    var key = new RijndaelManaged();
-    key.IV = GetKey(key.BlockSize / 8);
-    key.Key = GetKey(key.KeySize / 8);
+    var cipher = new RijndaelManaged();
+    cipher.IV = GetKey(cipher.BlockSize / 8);
+    cipher.Key = GetKey(cipher.KeySize / 8);
     
-    return key.CreateDecryptor();
+    return cipher.CreateDecryptor();
   }
   
   /// <summary>

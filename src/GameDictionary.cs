@@ -28,9 +28,9 @@ public static class GameDictionary
 		// All active text components are refreshed before the event is raised, so handlers already
 		// see translated labels.
 		XMenuTextComponent[] textComponents = UnityEngine.Object.FindObjectsOfType(typeof(XMenuTextComponent)) as XMenuTextComponent[];
-		foreach(XMenuTextComponent xmtc in textComponents)
+		foreach(XMenuTextComponent textComponent in textComponents)
 		{
-			xmtc.SetText();
+			textComponent.SetText();
 		}
 		
 		EventHandler e = languageChanged;
@@ -277,9 +277,9 @@ public static class GameDictionary
 		bool complete = true;
 		
 		// Ends with the last value loaded, so the current language changes.
-		foreach (int lang in Enum.GetValues(typeof(GameLanguages)))
+		foreach (GameLanguages lang in Enum.GetValues(typeof(GameLanguages)))
 		{
-			Load((GameLanguages)lang);
+			Load(lang);
 			
 			foreach (DictKey key in Enum.GetValues(typeof(DictKey)))
 			{
@@ -289,7 +289,7 @@ public static class GameDictionary
 				}
 				else if (!dictionary.ContainsKey(key))
 				{
-					Debug.LogWarning("Language " + (GameLanguages)lang + " is missing key " + key);
+					Debug.LogWarning("Language " + lang + " is missing key " + key);
 					complete = false;
 				}
 			}

@@ -20,7 +20,7 @@ public class GameMessage : MonoBehaviour {
 
   private XSprite sprite;
 
-  private TextMesh mesh;
+  private TextMesh textMesh;
   
   private static Dictionary<string, Rect> uvs;
   public static Dictionary<string, Rect> UVs {
@@ -52,8 +52,8 @@ public class GameMessage : MonoBehaviour {
       sprite = GetComponent<XSprite>();
       UpdateUVs();
     } else {
-      mesh = GetComponent<TextMesh>();
-      mesh.text = text;
+      textMesh = GetComponent<TextMesh>();
+      textMesh.text = text;
     }
     
     // Invoked by name, so this calls the private Destroy() below.

@@ -30,11 +30,11 @@ public class ManagedAudioClip : MonoBehaviour
 
     public static ManagedAudioClip Create(SoundManager manager)
     {
-        GameObject gameObject = new GameObject(GetName(null));
-        ManagedAudioClip clip = gameObject.AddComponent<ManagedAudioClip>();
+        GameObject clipObject = new GameObject(GetName(null));
+        ManagedAudioClip clip = clipObject.AddComponent<ManagedAudioClip>();
         clip.soundManager = manager;
         clip.audio.playOnAwake = false;
-        gameObject.transform.parent = manager.transform;
+        clipObject.transform.parent = manager.transform;
         return clip;
     }
 

@@ -16,8 +16,8 @@ public class Preferences : MonoBehaviour {
   }
 
   static Preferences Create(string resourcePath) {
-    GameObject prefab = Instantiate(Resources.Load(resourcePath, typeof(GameObject))) as GameObject;
-    return prefab.GetComponent<Preferences>();
+    GameObject preferencesObject = Instantiate(Resources.Load(resourcePath, typeof(GameObject))) as GameObject;
+    return preferencesObject.GetComponent<Preferences>();
   }
 
   private static Preferences instance;

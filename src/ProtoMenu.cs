@@ -125,7 +125,7 @@ public class ProtoMenu : MonoBehaviour {
 		GUILayout.BeginHorizontal();
 		// The current value is truncated to an int before it goes to the slider, so the sink time
 		// moves in whole seconds between 15 and 180.
-		Preferences.Prefs.initialSinkTime = GUILayout.HorizontalSlider((float)(int)Preferences.Prefs.initialSinkTime, 15, 180,GUILayout.Width(150));
+		Preferences.Prefs.initialSinkTime = GUILayout.HorizontalSlider((int)Preferences.Prefs.initialSinkTime, 15, 180,GUILayout.Width(150));
 		GUILayout.Label("Initial sink time: " + Preferences.Prefs.initialSinkTime + "s");
 		GUILayout.EndHorizontal();
 		
@@ -139,8 +139,8 @@ public class ProtoMenu : MonoBehaviour {
 	private void ShowChances() {
 		// Loops over indices 0..Count-1 and casts them to ItemType, so the dictionary keys must be
 		// exactly the first Count enum values; None is skipped.
-		for(int _itemType = 0; _itemType < Upgrades.DropChanceLevels.Keys.Count; _itemType++) {
-			ItemType curType = (ItemType)_itemType;
+		for(int typeIndex = 0; typeIndex < Upgrades.DropChanceLevels.Keys.Count; typeIndex++) {
+			ItemType curType = (ItemType)typeIndex;
 			if(curType == ItemType.None) {
 				continue;
 			}
@@ -169,8 +169,8 @@ public class ProtoMenu : MonoBehaviour {
 	private void ShowUpgrades() {
 		// Same index-to-enum assumption as ShowChances: UpgradeLevels must hold the first Count
 		// UpgradeType values.
-		for(int _upType = 0; _upType < Upgrades.UpgradeLevels.Keys.Count; _upType++) {
-			UpgradeType curType = (UpgradeType)_upType;
+		for(int typeIndex = 0; typeIndex < Upgrades.UpgradeLevels.Keys.Count; typeIndex++) {
+			UpgradeType curType = (UpgradeType)typeIndex;
 			GUILayout.BeginHorizontal();
 			
 			GUILayout.Label(curType.ToString() + ": ");

@@ -7,8 +7,6 @@
  * OpenFeint instance to post scores.
  */
 using UnityEngine;
-
-using UnityEngine;
 using System;
 
 public class SceneManager : MonoBehaviour

@@ -229,21 +229,21 @@ public class SoundManager : MonoBehaviour
     /// track is started at the same sample position so both stay in sync. Any running fades or
     /// crossfades on this component are cancelled first.
     /// </summary>
-    public void CrossfadeMusic(MusicID id1, MusicID id2, float time)
+    public void CrossfadeMusic(MusicID fromId, MusicID toId, float time)
     {
-        if (!activeMusic.ContainsKey(id1))
+        if (!activeMusic.ContainsKey(fromId))
         {
-            PlayMusic(id2);
+            PlayMusic(toId);
             return;
         }
-        if (!activeMusic.ContainsKey(id2))
+        if (!activeMusic.ContainsKey(toId))
         {
-            PlayMusic(id2);
+            PlayMusic(toId);
         }
-        activeMusic[id2].audio.timeSamples = activeMusic[id1].audio.timeSamples;
-        activeMusic[id2].audio.Play();
+        activeMusic[toId].audio.timeSamples = activeMusic[fromId].audio.timeSamples;
+        activeMusic[toId].audio.Play();
         StopAllCoroutines();
-        StartCoroutine(CrossfadeRoutine(id1, id2, time));
+        StartCoroutine(CrossfadeRoutine(fromId, toId, time));
     }
 
     public void FadeOutAllMusic(float time)
@@ -302,22 +302,22 @@ public class SoundManager : MonoBehaviour
         }
     }
 
-    private IEnumerator CrossfadeRoutine(MusicID id1, MusicID id2, float time)
+    private IEnumerator CrossfadeRoutine(MusicID fromId, MusicID toId, float time)
     {
-        ManagedAudioClip clip1 = activeMusic[id1];
-        ManagedAudioClip clip2 = activeMusic[id2];
+        ManagedAudioClip fromClip = activeMusic[fromId];
+        ManagedAudioClip toClip = activeMusic[toId];
         float t = 0.0f;
         while (t < time)
         {
-            clip2.audio.volume = t / time;
-            clip1.audio.volume = 1.0f - clip2.audio.volume;
+            toClip.audio.volume = t / time;
+            fromClip.audio.volume = 1.0f - toClip.audio.volume;
             // Unlike the fade-out, this uses scaled time, so a crossfade stalls while the game is
             // paused.
             t += Time.deltaTime;
             yield return 0;
         }
-        clip2.audio.volume = 1.0f;
-        StopMusic(id1);
+        toClip.audio.volume = 1.0f;
+        StopMusic(fromId);
     }
 
     public void StopMusic(MusicID musicId)
