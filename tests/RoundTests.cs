@@ -81,7 +81,7 @@ public class RoundTests
 	[Test]
 	public void PlayKillsDragonsBreaksEggsBeatsMothersAndMissesResetTheCombo()
 	{
-		string output = PlayRound(GameRun.Watched(0), 1, J2 + ";w0.5");
+		string output = PlayRound(GameRun.Watched(0), 1, PlayScript + ";w0.5");
 		string[] screens = output.Split("--- screen");
 
 		StringAssert.Contains("init dragon", screens[0]);
@@ -103,7 +103,7 @@ public class RoundTests
 		DragonDefenderGameData data = GameRun.Watched(0);
 		data.upgradeLevels[UpgradeType.ItemSlots] = 3;
 		data.upgradeLevels[UpgradeType.MoreBalls] = 1;
-		string[] screens = PlayRound(data, 2, J3Stored).Split("--- screen");
+		string[] screens = PlayRound(data, 2, StoredItemScript).Split("--- screen");
 
 		// Four ice bolts on a four-bolt shield: the item flies to the first slot and is used there.
 		StringAssert.Contains("update item slots", screens[0]);
@@ -112,7 +112,7 @@ public class RoundTests
 		StringAssert.Contains("deactivate milfHunter", screens[2]);
 
 		// Three fire bolts with no slot to hold the item: it bursts and the laser runs out.
-		string output = PlayRound(GameRun.Watched(0), 3, J3Burst);
+		string output = PlayRound(GameRun.Watched(0), 3, BurstItemScript);
 		StringAssert.Contains("disable lasershot", output);
 		StringAssert.DoesNotContain("update item slots", output);
 	}
@@ -120,7 +120,7 @@ public class RoundTests
 	[Test]
 	public void ChallengesShowThenCompleteOrFailAndAnotherFollows()
 	{
-		string[] screens = PlayRound(GameRun.Watched(0), 3, J4 + ";w3;look").Split("--- screen");
+		string[] screens = PlayRound(GameRun.Watched(0), 3, ChallengesScript + ";w3;look").Split("--- screen");
 
 		StringAssert.DoesNotContain("ChallengeLabel", screens[1]);
 		StringAssert.Contains("ChallengeLabel/Text: Beat the mother before time runs out", screens[2]);
@@ -142,7 +142,7 @@ public class RoundTests
 	public void LivesRunOutOrTheMotherReachesTheGuardAndTheRoundEnds()
 	{
 		// One kill ends the start's invincibility; then the shield turns away and bolts get through.
-		string[] screens = PlayRound(GameRun.Watched(0), 1, J5 + ";w1;look").Split("--- screen");
+		string[] screens = PlayRound(GameRun.Watched(0), 1, LivesScript + ";w1;look").Split("--- screen");
 
 		MatchCollection losses = Regex.Matches(screens[0], @"time in level ([\d.]+)");
 		Assert.AreEqual(3, losses.Count);
@@ -205,7 +205,7 @@ public class RoundTests
 		data.totalScore = 2490;
 		data.highscore = 5;
 		const string End = ";up Fire1;key s;w1;look;press Fire1;w1.5;look;w2;look;w4;look;click ButtonContinue;w2;look";
-		string[] screens = PlayRound(data, 1, J7 + End, "--platform", "IPhonePlayer").Split("--- screen");
+		string[] screens = PlayRound(data, 1, OneKillScript + End, "--platform", "IPhonePlayer").Split("--- screen");
 
 		StringAssert.Contains("TextMessage(Clone): Game Over", screens[1]);
 		StringAssert.Contains("LabelScore/Text: 0", screens[2]);
@@ -225,7 +225,7 @@ public class RoundTests
 
 		// Fire1 skips the count.
 		const string Skip = ";up Fire1;key s;w1;press Fire1;w1.5;press Fire1;w0.5;look";
-		string output = PlayRound(data, 1, J7 + Skip, "--platform", "Android");
+		string output = PlayRound(data, 1, OneKillScript + Skip, "--platform", "Android");
 		StringAssert.Contains("LabelScore/Text: 20", output.Split("--- screen")[1]);
 		StringAssert.Contains("Leaderboard service: submit score 20 to leaderboard", output);
 		StringAssert.Contains("Leaderboard service: achievement", output);
@@ -234,7 +234,7 @@ public class RoundTests
 	[Test]
 	public void TutorialRunsItsStepsAndItsLastTapEndsIt()
 	{
-		string[] screens = Play(null, 1, J8 + ";w1;look").Split("--- screen");
+		string[] screens = Play(null, 1, TutorialScript + ";w1;look").Split("--- screen");
 
 		// Steps 0 to 11, each shown before its tap; the pause flag blocks the tap after step 5.
 		string[] steps = { "Move to turn", "Well done", "A dragon!", "Your shield caught a bolt",
@@ -254,7 +254,7 @@ public class RoundTests
 	}
 
 	// The recorded aiming scripts.
-	const string J2 =
+	const string PlayScript =
 		"w3;m480;down Fire1;w3.2;m530;w0.2;m529;w0.2;m527;w0.2;m525;w0.2;m523;w0.2;m522;w1.6;m491;f;m510;" +
 		"w1;m485;f;m492;w0.2;m495;w0.2;m497;w1;m517;f;m511;w0.2;m513;w0.2;m514;w0.2;m480;w4.2;m434;w2.6;" +
 		"m459;f;m452;w0.2;m454;w1.4;m428;f;m480;w1.3;look;m480;w4;m439;w0.2;m437;w0.2;m436;w0.2;m434;" +
@@ -266,16 +266,16 @@ public class RoundTests
 		"m504;f;m483;w0.4;m507;f;m480;w1.1;look;m480;w3.2;m511;w0.2;m508;w0.2;m506;w0.2;m505;w1.2;m534;" +
 		"click ShootButton;m529;w0.2;m527;w0.2;m525;w0.2;m523;w0.2";
 
-	const string J3Stored =
+	const string StoredItemScript =
 		"w3;m480;down Fire1;w3.6;m527;w0.2;m526;w0.2;m524;w0.2;m523;w1.8;m519;w0.4;m502;w1.2;m492;w0.2;" +
 		"m490;w0.2;m487;w0.2;m485;w1.6;m480;w0.4;m453;w1.4;m457;w1.6;m454;w0.6;m452;w0.2;look;" +
 		"click ItemSlot1;look;m452;w1;m457;w1.4;m461;w0.4;m479;w0.8;m478;w1.4";
 
-	const string J3Burst =
+	const string BurstItemScript =
 		"w3;m480;down Fire1;w3.4;m427;w0.4;m426;w0.4;m425;w1.8;m447;w1.6;m451;w0.4;m456;w0.4;m470;w0.2;" +
 		"m474;w0.2;m477;w0.6;m477;m384;w4.8";
 
-	const string J4 =
+	const string ChallengesScript =
 		"w8.3;look;m480;down Fire1;m425;w0.7;look;m425;w0.2;m448;f;m447;w1.4;m471;f;m451;w0.2;m475;f;" +
 		"m462;w0.4;m463;w0.2;m462;w0.4;m463;w0.2;m510;f;m467;w0.2;m512;f;m480;w1;look;m480;w2.8;m521;" +
 		"w0.2;m519;w0.2;m516;w0.2;m514;w0.2;m511;w0.2;m509;w0.2;m507;w1.4;m475;f;m484;w0.2;m527;w2.1;" +
@@ -285,15 +285,15 @@ public class RoundTests
 		"w1.2;m482;f;w0.2;m480;w0.4;m487;w1.6;m504;f;w0.2;m480;w0.2;m439;w1.8;m455;f;w0.2;m443;w0.2;m459;" +
 		"f;w0.2;m519;w1.2;m473;f;w0.2;m468;w0.2";
 
-	const string J5 =
+	const string LivesScript =
 		"w3;m480;down Fire1;w3.2;m530;w0.2;m529;w0.2;m527;w0.2;m525;w0.2;m523;w0.2;m522;w1.6;m491;f;m510;" +
 		"w0.4;m510;m384;w8.5;look;m384;w3.4";
 
-	const string J7 =
+	const string OneKillScript =
 		"w3;m480;down Fire1;w3.2;m530;w0.2;m529;w0.2;m527;w0.2;m525;w0.2;m523;w0.2;m522;w1.6;m491;f;m510;" +
 		"w0.4";
 
-	const string J8 =
+	const string TutorialScript =
 		"click ButtonPlay;w3;look;m480;down Fire1;w2.3;look;up Fire1;m480;down Fire1;w6.3;look;up Fire1;" +
 		"m480;down Fire1;m439;w0.2;m440;w0.2;m442;w0.2;m443;w0.2;m445;w0.2;m447;w0.2;m448;w0.2;m450;w0.2;" +
 		"m452;w0.2;m454;w0.2;m455;w1.9;look;up Fire1;m480;down Fire1;m459;f;m473;w0.2;m475;w0.2;m455;" +
