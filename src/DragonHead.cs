@@ -291,7 +291,7 @@ public class DragonHead : MonoBehaviour
 			{
 				if (i == tailIndex)
 				{
-					// The last part always uses partObject state 3; the middle parts pick state 0–2 at
+					// The last part always uses prefab state 3; the middle parts pick state 0–2 at
 					// random.
 					state = 3;
 				}
